@@ -1,0 +1,141 @@
+using System;
+using System.Net.Sockets;
+using System.Collections.Generic;
+using System.Runtime.Serialization.Json;
+
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Android.OS;
+using Android.Support.V4.Widget;
+using Xamarin.Facebook;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Content.PM;
+using Android.Content.Res;
+using Android.Media;
+using Java.Text;
+
+using BLL_Play4TheGAME;
+using WebServices_Play4TheGAME;
+using System.Linq;
+
+namespace Play4TheGAME
+{
+	/// <summary>
+	/// Runs on a worker thread; each stage check below reads the local match list, then one web
+	/// call fetches pairings.
+	/// </summary>
+	[Service]
+	public class KnockOutService: IntentService
+	{
+		KnockOutMatchesWebService _KnockOutMatchWebServiceHelper;
+		User _User;
+		
+		public KnockOutService () : base ()
+		{
+			
+		}
+		
+		protected override void OnHandleIntent (Intent intent)
+		{	
+			if(!InternetConnectionCheck.InternetIsAvailable(this))
+			{
+				return;
+			}
+			
+			_User = User.GetMyInstance();
+			
+			if(_User.ID != null)
+			{
+				_KnockOutMatchWebServiceHelper = new KnockOutMatchesWebService(this);
+				
+			 	Match match = null;
+				// A match counts as finished once its status is anything but -1; these fixed IDs
+				// mark the last match of each earlier round.
+				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186878).FirstOrDefault(); 
+				
+				bool isLs16Finished = false;
+				if(match != null)
+				{
+					isLs16Finished = true;	
+				}
+				
+				match = null;
+				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186882).FirstOrDefault(); 
+				
+				bool isQsFinished = false;
+				if(match != null)
+				{
+					isQsFinished = true;	
+				}
+				
+				match = null;
+				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186884).FirstOrDefault(); 
+				
+				bool isSsFinished = false;
+				if(match != null)
+				{
+					isSsFinished = true;	
+				}
+				
+				var matchesList = new List<MatchDataContract>();
+				
+				// Pairings are only requested once at least one of those rounds has ended.
+				if(isSsFinished || isQsFinished || isLs16Finished)
+				{
+					// Matches with TeamID1 of 0 have no teams assigned yet; their IDs go to the
+					// server as one comma-separated list, e.g. "186885,186886".
+					string matchIds = string.Join(",",Matches.GetMyInstance().All.Where(a => a.TeamID1 == 0).Select(a => a.ID).ToList());
+					if(!String.IsNullOrEmpty(matchIds))
+					{
+						matchesList = _KnockOutMatchWebServiceHelper.GetMatches(matchIds);
+					}
+				}
+				
+				var lstMatchFinalIds = new List<int>();
+				List<int> lstMatchNFIds = new List<int>();
+				
+				// A null or empty result leaves every team's round status untouched.
+				if(matchesList != null && matchesList.Count > 0)
+				{
+					foreach(Match matchObj in Matches.GetMyInstance().All)
+					{
+						MatchDataContract mdc = matchesList.Where(a => a.MatchID == matchObj.ID).FirstOrDefault();
+						if(mdc != null)
+						{
+							// The server may return a match whose teams are still undecided; those
+							// are skipped and stay at 0.
+							if(mdc.Team1 != null)
+							{
+								matchObj.TeamID1 = (int)mdc.Team1;
+								// Team2 is cast without a null check, so a result with Team1 set
+								// is expected to have Team2 set as well.
+								matchObj.TeamID2 = (int)mdc.Team2;
+								
+								Matches.GetMyInstance().UpdateMatchTeams(matchObj.ID,matchObj.TeamID1,matchObj.TeamID2);
+								
+								lstMatchFinalIds.Add(matchObj.TeamID1);
+								lstMatchFinalIds.Add(matchObj.TeamID2);
+							}
+							
+						}	
+					}
+					
+					// Any team not placed in a newly filled match is marked as not moving on.
+					foreach(Team team in Teams.GetMyInstance().All)
+					{
+						if (!lstMatchFinalIds.Contains(team.ID)) 
+						{
+								lstMatchNFIds.Add (team.ID);
+						}
+					}
+					Teams.GetMyInstance().MovedToNextRound(lstMatchFinalIds);
+					Teams.GetMyInstance().NotMovedToNextRound(lstMatchNFIds);
+				}
+			}
+		}
+	}
+}
