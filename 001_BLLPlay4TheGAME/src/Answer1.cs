@@ -47,6 +47,9 @@ namespace BLL_Play4TheGAME
 		
 		public bool InsertAnswer1InDB()
 		{
+			dalAns1Obj.MatchID = this.MatchID;
+			dalAns1Obj.Epoch = this.Epoch;
+			dalAns1Obj.AnswerTeamID = this.AnswerTeamID;
 			return dalAns1Obj.InsertAnswer1InDB ();
 		}
 	}

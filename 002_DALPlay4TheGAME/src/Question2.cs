@@ -54,8 +54,6 @@ namespace DAL_Play4TheGAME
 		//The values corresponding to that record is set to the fields in the current class instance
 		public static bool GetUpdatedQuestion2FromDB()
 		{
-			// Never set to true, so this method always returns false whether or not a row was
-			// loaded.
 			bool Updated = false;
 			DBConnection dbConn = new DBConnection ();
 			try
@@ -78,6 +76,7 @@ namespace DAL_Play4TheGAME
 						_question2.NotificationText=returnValues["NotificationText"].ToString();
 						_question2.Text=returnValues["QuestionText"].ToString();
 						_question2.Timestamp=Convert.ToDateTime(returnValues["Timestamp"]);
+						Updated = true;
 
 					}
 				}

@@ -495,6 +495,48 @@ namespace Play4TheGAME
 			// aapt resource value: 0x7f020064
 			public const int vote = 2130837604;
 			
+			// aapt resource value: 0x7f020066
+			public const int Home = 2130837606;
+			
+			// aapt resource value: 0x7f020067
+			public const int Live1 = 2130837607;
+			
+			// aapt resource value: 0x7f020068
+			public const int Play4TheGame_Torch = 2130837608;
+			
+			// aapt resource value: 0x7f020069
+			public const int blackrightTriangle = 2130837609;
+			
+			// aapt resource value: 0x7f02006a
+			public const int calendar = 2130837610;
+			
+			// aapt resource value: 0x7f02006b
+			public const int grade_3_ground = 2130837611;
+			
+			// aapt resource value: 0x7f02006c
+			public const int ic_launcher_small = 2130837612;
+			
+			// aapt resource value: 0x7f02006d
+			public const int icn_checkg = 2130837613;
+			
+			// aapt resource value: 0x7f02006e
+			public const int icn_favteamg = 2130837614;
+			
+			// aapt resource value: 0x7f02006f
+			public const int icn_favteamw = 2130837615;
+			
+			// aapt resource value: 0x7f020070
+			public const int icn_livefeedg = 2130837616;
+			
+			// aapt resource value: 0x7f020071
+			public const int icn_livefeedw = 2130837617;
+			
+			// aapt resource value: 0x7f020072
+			public const int location = 2130837618;
+			
+			// aapt resource value: 0x7f020073
+			public const int whiterightTriangle = 2130837619;
+			
 			static Drawable()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -919,6 +961,282 @@ namespace Play4TheGAME
 			// aapt resource value: 0x7f060072
 			public const int whoWillWinTimerIcon = 2131099762;
 			
+			// aapt resource value: 0x7f060089
+			public const int AnswerChances = 2131099785;
+			
+			// aapt resource value: 0x7f06008a
+			public const int AnswerPercentageLayout = 2131099786;
+			
+			// aapt resource value: 0x7f06008b
+			public const int AnswerTeamFlag = 2131099787;
+			
+			// aapt resource value: 0x7f06008c
+			public const int AnswerVoteText = 2131099788;
+			
+			// aapt resource value: 0x7f06008d
+			public const int ChancesText = 2131099789;
+			
+			// aapt resource value: 0x7f06008e
+			public const int CountriesList = 2131099790;
+			
+			// aapt resource value: 0x7f06008f
+			public const int Days = 2131099791;
+			
+			// aapt resource value: 0x7f060090
+			public const int FavouriteCoachingOverlayInstructionsText = 2131099792;
+			
+			// aapt resource value: 0x7f060091
+			public const int FavouriteCountry = 2131099793;
+			
+			// aapt resource value: 0x7f060092
+			public const int FirstRow = 2131099794;
+			
+			// aapt resource value: 0x7f060093
+			public const int FixtureList = 2131099795;
+			
+			// aapt resource value: 0x7f060094
+			public const int FtHeading = 2131099796;
+			
+			// aapt resource value: 0x7f060095
+			public const int GroundFullview = 2131099797;
+			
+			// aapt resource value: 0x7f060096
+			public const int Hours = 2131099798;
+			
+			// aapt resource value: 0x7f060097
+			public const int ImageCoachingOverLay = 2131099799;
+			
+			// aapt resource value: 0x7f060098
+			public const int ImageCoachingOverLay2 = 2131099800;
+			
+			// aapt resource value: 0x7f060099
+			public const int ImageContainerOverlay = 2131099801;
+			
+			// aapt resource value: 0x7f06009a
+			public const int LoadingMsg = 2131099802;
+			
+			// aapt resource value: 0x7f06009b
+			public const int LockMyAnswerSeek = 2131099803;
+			
+			// aapt resource value: 0x7f06009c
+			public const int LockedButton = 2131099804;
+			
+			// aapt resource value: 0x7f06009d
+			public const int MainViewPager = 2131099805;
+			
+			// aapt resource value: 0x7f06009e
+			public const int Match1RadioButton = 2131099806;
+			
+			// aapt resource value: 0x7f06009f
+			public const int Match2RadioButton = 2131099807;
+			
+			// aapt resource value: 0x7f0600a0
+			public const int MatchRRRandTargetRelativeLayout = 2131099808;
+			
+			// aapt resource value: 0x7f0600a1
+			public const int MatchStatusRelativeLayout = 2131099809;
+			
+			// aapt resource value: 0x7f0600a2
+			public const int Minutes = 2131099810;
+			
+			// aapt resource value: 0x7f0600a3
+			public const int NextMatchBetween = 2131099811;
+			
+			// aapt resource value: 0x7f0600a4
+			public const int NextMatchTime = 2131099812;
+			
+			// aapt resource value: 0x7f0600a5
+			public const int NextMatchVenue = 2131099813;
+			
+			// aapt resource value: 0x7f0600a6
+			public const int NoText = 2131099814;
+			
+			// aapt resource value: 0x7f0600a7
+			public const int OverlayInstructionsText = 2131099815;
+			
+			// aapt resource value: 0x7f0600a8
+			public const int Padding2 = 2131099816;
+			
+			// aapt resource value: 0x7f0600a9
+			public const int QuestionPercentageLayout = 2131099817;
+			
+			// aapt resource value: 0x7f0600aa
+			public const int QuestionTwoLayout = 2131099818;
+			
+			// aapt resource value: 0x7f0600ab
+			public const int QuestionsViewPager = 2131099819;
+			
+			// aapt resource value: 0x7f0600ac
+			public const int RadioMatches = 2131099820;
+			
+			// aapt resource value: 0x7f0600ad
+			public const int Rank = 2131099821;
+			
+			// aapt resource value: 0x7f0600ae
+			public const int RankRelativeLayout = 2131099822;
+			
+			// aapt resource value: 0x7f0600af
+			public const int Score = 2131099823;
+			
+			// aapt resource value: 0x7f0600b0
+			public const int ScoreCardLayout = 2131099824;
+			
+			// aapt resource value: 0x7f0600b1
+			public const int ScoreRelativeLayout = 2131099825;
+			
+			// aapt resource value: 0x7f0600b2
+			public const int ScorecardErrorMessage = 2131099826;
+			
+			// aapt resource value: 0x7f0600b3
+			public const int Seconds = 2131099827;
+			
+			// aapt resource value: 0x7f0600b4
+			public const int SeekBar = 2131099828;
+			
+			// aapt resource value: 0x7f0600b5
+			public const int TabHeading = 2131099829;
+			
+			// aapt resource value: 0x7f0600b6
+			public const int Team1Flag = 2131099830;
+			
+			// aapt resource value: 0x7f0600b7
+			public const int Team1FlagSeekBar = 2131099831;
+			
+			// aapt resource value: 0x7f0600b8
+			public const int Team1Name = 2131099832;
+			
+			// aapt resource value: 0x7f0600b9
+			public const int Team1NameTextView = 2131099833;
+			
+			// aapt resource value: 0x7f0600ba
+			public const int Team1Overs = 2131099834;
+			
+			// aapt resource value: 0x7f0600bb
+			public const int Team1RunRate = 2131099835;
+			
+			// aapt resource value: 0x7f0600bc
+			public const int Team1Runs = 2131099836;
+			
+			// aapt resource value: 0x7f0600bd
+			public const int Team1Wickets = 2131099837;
+			
+			// aapt resource value: 0x7f0600be
+			public const int Team2Flag = 2131099838;
+			
+			// aapt resource value: 0x7f0600bf
+			public const int Team2FlagSeekBar = 2131099839;
+			
+			// aapt resource value: 0x7f0600c0
+			public const int Team2Name = 2131099840;
+			
+			// aapt resource value: 0x7f0600c1
+			public const int Team2NameTextView = 2131099841;
+			
+			// aapt resource value: 0x7f0600c2
+			public const int Team2Overs = 2131099842;
+			
+			// aapt resource value: 0x7f0600c3
+			public const int Team2RRunRate = 2131099843;
+			
+			// aapt resource value: 0x7f0600c4
+			public const int Team2RunRate = 2131099844;
+			
+			// aapt resource value: 0x7f0600c5
+			public const int Team2Runs = 2131099845;
+			
+			// aapt resource value: 0x7f0600c6
+			public const int Team2Target = 2131099846;
+			
+			// aapt resource value: 0x7f0600c7
+			public const int Team2Wickets = 2131099847;
+			
+			// aapt resource value: 0x7f0600c8
+			public const int TeamVS = 2131099848;
+			
+			// aapt resource value: 0x7f0600c9
+			public const int TimeQuestionTwoUI = 2131099849;
+			
+			// aapt resource value: 0x7f0600ca
+			public const int TimerIcon = 2131099850;
+			
+			// aapt resource value: 0x7f0600cb
+			public const int TimerImg = 2131099851;
+			
+			// aapt resource value: 0x7f0600cc
+			public const int TimerText = 2131099852;
+			
+			// aapt resource value: 0x7f0600cd
+			public const int Toss = 2131099853;
+			
+			// aapt resource value: 0x7f0600ce
+			public const int TownHall = 2131099854;
+			
+			// aapt resource value: 0x7f0600cf
+			public const int UserFavouriteTeamFlag = 2131099855;
+			
+			// aapt resource value: 0x7f0600d0
+			public const int Venue = 2131099856;
+			
+			// aapt resource value: 0x7f0600d1
+			public const int VsTextView = 2131099857;
+			
+			// aapt resource value: 0x7f0600d2
+			public const int WhoWillWinText = 2131099858;
+			
+			// aapt resource value: 0x7f0600d3
+			public const int btnFacebookLogin = 2131099859;
+			
+			// aapt resource value: 0x7f0600d4
+			public const int btnFavCountryQustionTab = 2131099860;
+			
+			// aapt resource value: 0x7f0600d5
+			public const int btnLiveScoreCardTab = 2131099861;
+			
+			// aapt resource value: 0x7f0600d6
+			public const int facebook_error_message = 2131099862;
+			
+			// aapt resource value: 0x7f0600d7
+			public const int image = 2131099863;
+			
+			// aapt resource value: 0x7f0600d8
+			public const int image2 = 2131099864;
+			
+			// aapt resource value: 0x7f0600d9
+			public const int imageLive = 2131099865;
+			
+			// aapt resource value: 0x7f0600da
+			public const int imageTeam1Status = 2131099866;
+			
+			// aapt resource value: 0x7f0600db
+			public const int imageTeam2Status = 2131099867;
+			
+			// aapt resource value: 0x7f0600dc
+			public const int iv_favTeam = 2131099868;
+			
+			// aapt resource value: 0x7f0600dd
+			public const int iv_teamFlag = 2131099869;
+			
+			// aapt resource value: 0x7f0600de
+			public const int layoutMain = 2131099870;
+			
+			// aapt resource value: 0x7f0600df
+			public const int overlayShareView = 2131099871;
+			
+			// aapt resource value: 0x7f0600e0
+			public const int rel = 2131099872;
+			
+			// aapt resource value: 0x7f0600e1
+			public const int textSkip = 2131099873;
+			
+			// aapt resource value: 0x7f0600e2
+			public const int tv_teamLike = 2131099874;
+			
+			// aapt resource value: 0x7f0600e3
+			public const int tv_teamName = 2131099875;
+			
+			// aapt resource value: 0x7f0600e4
+			public const int txtInstructions = 2131099876;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1009,6 +1327,24 @@ namespace Play4TheGAME
 			
 			// aapt resource value: 0x7f030019
 			public const int TutorialView = 2130903065;
+			
+			// aapt resource value: 0x7f03001a
+			public const int FacebookLogin = 2130903066;
+			
+			// aapt resource value: 0x7f03001b
+			public const int FixtureListItem = 2130903067;
+			
+			// aapt resource value: 0x7f03001c
+			public const int FixturePageView = 2130903068;
+			
+			// aapt resource value: 0x7f03001d
+			public const int QuestionTabView = 2130903069;
+			
+			// aapt resource value: 0x7f03001e
+			public const int Tabs = 2130903070;
+			
+			// aapt resource value: 0x7f03001f
+			public const int Tutorial = 2130903071;
 			
 			static Layout()
 			{
@@ -1164,6 +1500,15 @@ namespace Play4TheGAME
 			
 			// aapt resource value: 0x7f050000
 			public const int library_name = 2131034112;
+			
+			// aapt resource value: 0x7f05002a
+			public const int Error_Login = 2131034154;
+			
+			// aapt resource value: 0x7f05002b
+			public const int NoInternet = 2131034155;
+			
+			// aapt resource value: 0x7f05002c
+			public const int appfqdn = 2131034156;
 			
 			static String()
 			{
