@@ -41,7 +41,7 @@ namespace Play4TheGAME.Tests
         public void Write(object changes)
         {
             var data = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample-data.json")));
-            if (changes != null) data.Merge(JObject.FromObject(changes), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+            if (changes != null) foreach (var entry in JObject.FromObject(changes)) data[entry.Key] = entry.Value;
             File.WriteAllText(DataFile, data.ToString());
         }
 
