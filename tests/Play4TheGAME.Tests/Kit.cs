@@ -90,6 +90,13 @@ namespace Play4TheGAME.Tests
 
         public string Screen => Do("screen");
 
+        /// <summary>Signs in a new user as the app's first start does, then goes through the tutorial to the tabs.</summary>
+        public void SignIn(string id, string name)
+        {
+            Do("account " + id + " " + name, "location 1 1", "start", "tap btnFacebookLogin");
+            Do(Enumerable.Repeat("tap layoutMain", 8).ToArray());
+        }
+
         /// <summary>The line of the screen that shows that view.</summary>
         public string View(string id)
         {
