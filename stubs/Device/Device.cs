@@ -79,10 +79,7 @@ namespace Device
                         Host.AccountId = words[1];
                         Host.AccountName = string.Join(" ", words.Skip(2));
                         break;
-                    case "alarms":
-                        AlarmManager.FireAll();
-                        Host.Idle(true);
-                        break;
+                    case "alarms": AlarmManager.FireAll(); break;
                     case "notification": NotificationManager.Tap(int.Parse(words[1])); break;
                     case "back": Host.Invoke(() => Top().OnBackPressed()); break;
                     case "tab": Host.Invoke(() => Top().ActionBar.SetSelectedNavigationItem(int.Parse(words[1]))); break;
@@ -97,7 +94,7 @@ namespace Device
                         break;
                     default: Host.Invoke(() => Act(words)); break;
                 }
-                Host.Idle(false);
+                Host.Idle(true);
                 return "";
             }
             catch (Exception e)
