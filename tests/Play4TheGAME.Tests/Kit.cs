@@ -97,6 +97,9 @@ namespace Play4TheGAME.Tests
             Do(Enumerable.Repeat("tap layoutMain", 8).ToArray());
         }
 
+        /// <summary>The rows of the list on the screen, each with the views it shows.</summary>
+        public List<string> Rows => Screen.Split(new[] { "row " }, StringSplitOptions.None).Skip(1).ToList();
+
         /// <summary>The line of the screen that shows that view.</summary>
         public string View(string id)
         {

@@ -10,11 +10,6 @@ namespace Play4TheGAME.Tests
     {
         static readonly object NoQuestions = new { Questions = new object[0] };
 
-        static string Row(Mobile phone, int n)
-        {
-            return phone.Screen.Split(new[] { "row " }, StringSplitOptions.None)[n + 1];
-        }
-
         [Fact]
         public void PickingAFavouriteTeamSendsStoresAndShowsItWithTheNewLikes()
         {
@@ -30,11 +25,11 @@ namespace Play4TheGAME.Tests
 
                 Assert.Equal("FavouriteCountry TextView \"Who will win the World Cup?\"", phone.View("FavouriteCountry"));
                 Assert.StartsWith("TimerText TextView \"01:59:", phone.View("TimerText"));
-                Assert.Contains("tv_teamName TextView \"India\"", Row(phone, 0));
-                Assert.Contains("tv_teamLike TextView \"60%\"", Row(phone, 0));
-                Assert.Contains("iv_favTeam ImageView image=icn_checkg", Row(phone, 0));
-                Assert.Contains("tv_teamName TextView \"New Zealand\"", Row(phone, 1));
-                Assert.Contains("iv_favTeam ImageView image=icn_favteamw", Row(phone, 1));
+                Assert.Contains("tv_teamName TextView \"India\"", phone.Rows[0]);
+                Assert.Contains("tv_teamLike TextView \"60%\"", phone.Rows[0]);
+                Assert.Contains("iv_favTeam ImageView image=icn_checkg", phone.Rows[0]);
+                Assert.Contains("tv_teamName TextView \"New Zealand\"", phone.Rows[1]);
+                Assert.Contains("iv_favTeam ImageView image=icn_favteamw", phone.Rows[1]);
 
                 phone.Do("online off", "row CountriesList 1");
                 Assert.Contains("dialog \"Oops\" \"Please connect to the Internet to answer.\" [Ok]", phone.Screen);
@@ -46,11 +41,11 @@ namespace Play4TheGAME.Tests
                 Assert.Equal(new[] { "1|5|0|1" }, Db.Rows(phone.Sdcard, "SELECT QuestionID, TeamID, MatchID, Epoch FROM LastResponse WHERE QuestionID = 1"));
                 Assert.Equal(new[] { "5|00:00:00" }, Db.Rows(phone.Sdcard, "SELECT FavouriteTeam, (SELECT Timer FROM QuestionForMe WHERE QuestionID = 1) FROM User"));
                 Assert.Equal("TimerText TextView \"00:00:00\"", phone.View("TimerText"));
-                Assert.Contains("tv_teamName TextView \"New Zealand\"", Row(phone, 0));
-                Assert.Contains("tv_teamLike TextView \"100%\"", Row(phone, 0));
-                Assert.Contains("iv_favTeam ImageView image=icn_checkg", Row(phone, 0));
-                Assert.Contains("tv_teamLike TextView \"0%\"", Row(phone, 1));
-                Assert.Contains("iv_favTeam ImageView image=icn_favteamw", Row(phone, 1));
+                Assert.Contains("tv_teamName TextView \"New Zealand\"", phone.Rows[0]);
+                Assert.Contains("tv_teamLike TextView \"100%\"", phone.Rows[0]);
+                Assert.Contains("iv_favTeam ImageView image=icn_checkg", phone.Rows[0]);
+                Assert.Contains("tv_teamLike TextView \"0%\"", phone.Rows[1]);
+                Assert.Contains("iv_favTeam ImageView image=icn_favteamw", phone.Rows[1]);
             }
         }
 

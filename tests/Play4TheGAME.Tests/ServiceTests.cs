@@ -96,12 +96,12 @@ namespace Play4TheGAME.Tests
                 phone.Do("alarms", "tab 1");
                 Assert.Equal(new[] { "5|50", "8|50" }, Db.Rows(phone.Sdcard, "SELECT TeamID, Percentage FROM Team WHERE Percentage > 0 ORDER BY TeamID"));
                 phone.Do("tab 3", "tab 1");
-                var rows = phone.Screen.Split(new[] { "row " }, StringSplitOptions.None);
-                Assert.Contains("tv_teamName TextView \"New Zealand\"", rows[1]);
+                var rows = phone.Rows;
+                Assert.Contains("tv_teamName TextView \"New Zealand\"", rows[0]);
+                Assert.Contains("tv_teamLike TextView \"50%\"", rows[0]);
+                Assert.Contains("tv_teamName TextView \"India\"", rows[1]);
                 Assert.Contains("tv_teamLike TextView \"50%\"", rows[1]);
-                Assert.Contains("tv_teamName TextView \"India\"", rows[2]);
-                Assert.Contains("tv_teamLike TextView \"50%\"", rows[2]);
-                Assert.Contains("tv_teamLike TextView \"0%\"", rows[3]);
+                Assert.Contains("tv_teamLike TextView \"0%\"", rows[2]);
             }
         }
 
@@ -121,11 +121,11 @@ namespace Play4TheGAME.Tests
                 Assert.Equal(new[] { "186837|5", "186838|2", "186839|14", "186840|-1", "186841|-1" },
                     Db.Rows(phone.Sdcard, "SELECT MatchID, WinningTeam FROM Match WHERE MatchID <= 186841"));
                 phone.Do("back", "start", "tab 3");
-                var rows = phone.Screen.Split(new[] { "row " }, StringSplitOptions.None);
-                Assert.Contains("imageTeam1Status", rows[2]);
-                Assert.DoesNotContain("imageTeam2Status", rows[2]);
-                Assert.Contains("imageTeam2Status", rows[3]);
-                Assert.DoesNotContain("imageTeam1Status", rows[3]);
+                var rows = phone.Rows;
+                Assert.Contains("imageTeam1Status", rows[1]);
+                Assert.DoesNotContain("imageTeam2Status", rows[1]);
+                Assert.Contains("imageTeam2Status", rows[2]);
+                Assert.DoesNotContain("imageTeam1Status", rows[2]);
             }
         }
 
@@ -141,10 +141,10 @@ namespace Play4TheGAME.Tests
                 Assert.Equal(new[] { "186879|11|7", "186880|8|3", "186881||" }, Db.Rows(phone.Sdcard, "SELECT MatchID, Team1, Team2 FROM Match WHERE MatchID IN (186879, 186880, 186881)"));
                 Assert.Equal(new[] { "3", "7", "8", "11" }, Db.Rows(phone.Sdcard, "SELECT TeamID FROM Team WHERE GoneToNextRound = 1 ORDER BY TeamID"));
                 phone.Do("back", "start", "tab 3");
-                var rows = phone.Screen.Split(new[] { "row " }, StringSplitOptions.None);
-                Assert.Contains("Team1Name TextView \"SA\"", rows[43]);
-                Assert.Contains("Team2Name TextView \"SL\"", rows[43]);
-                Assert.Contains("Team1Name TextView \"TBD\"", rows[45]);
+                var rows = phone.Rows;
+                Assert.Contains("Team1Name TextView \"SA\"", rows[42]);
+                Assert.Contains("Team2Name TextView \"SL\"", rows[42]);
+                Assert.Contains("Team1Name TextView \"TBD\"", rows[44]);
             }
         }
 

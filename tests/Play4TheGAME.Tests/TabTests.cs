@@ -102,7 +102,7 @@ namespace Play4TheGAME.Tests
                 Db.Exec(phone.Sdcard, "UPDATE Match SET WinningTeam = 7 WHERE MatchID = 186837");
                 Db.Schedule(phone.Sdcard, 186845, DateTime.UtcNow.AddHours(-1));
                 phone.Do("start", "tab 3");
-                var rows = phone.Screen.Split(new[] { "row " }, StringSplitOptions.None).Skip(1).ToList();
+                var rows = phone.Rows;
                 Assert.Equal(49, rows.Count);
                 Assert.Contains("FixtureList ListView selection=8", phone.Screen);
 
