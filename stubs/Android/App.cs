@@ -257,7 +257,7 @@ namespace Android.App
 
     public class Notification : Java.Lang.Object
     {
-        internal string Title, Text, BigText;
+        internal string Title, Text;
         internal PendingIntent ContentIntent;
         internal bool AutoCancel;
 
@@ -269,7 +269,7 @@ namespace Android.App
             public Builder SetContentTitle(string title) { notification.Title = title; return this; }
             public Builder SetContentText(string text) { notification.Text = text; return this; }
             public Builder SetSmallIcon(int icon) { return this; }
-            public Builder SetStyle(Style style) { notification.BigText = (style as BigTextStyle)?.Text; return this; }
+            public Builder SetStyle(Style style) { return this; }
             public Builder SetPriority(int pri) { return this; }
             public Builder SetSound(Net.Uri sound) { return this; }
             public Builder SetLights(int argb, int onMs, int offMs) { return this; }
@@ -282,8 +282,7 @@ namespace Android.App
 
         public class BigTextStyle : Style
         {
-            internal string Text;
-            public BigTextStyle BigText(string cs) { Text = cs; return this; }
+            public BigTextStyle BigText(string cs) { return this; }
             public BigTextStyle SetBigContentTitle(string title) { return this; }
             public BigTextStyle SetSummaryText(string cs) { return this; }
         }

@@ -63,8 +63,7 @@ namespace Android.Content
 
     public class ComponentName : Java.Lang.Object
     {
-        internal ComponentName(Type type) { ClassName = type.FullName; }
-        public string ClassName { get; }
+        internal ComponentName(Type type) { }
     }
 
     public class Intent : Java.Lang.Object
