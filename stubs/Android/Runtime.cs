@@ -124,17 +124,20 @@ namespace Android.Runtime
         }
 
         // Resources of the app: names from its Resource class, files beside its assembly
+        static Type ResourceClass(string kind)
+        {
+            return App.GetTypes().FirstOrDefault(t => t.Name == kind && t.DeclaringType?.Name == "Resource");
+        }
+
         internal static int ResourceId(string kind, string name)
         {
-            var type = App.GetTypes().FirstOrDefault(t => t.Name == kind && t.DeclaringType?.Name == "Resource");
-            var field = type?.GetField(name);
+            var field = ResourceClass(kind)?.GetField(name);
             return field == null ? 0 : Convert.ToInt32(field.GetValue(null));
         }
 
         internal static string ResourceName(string kind, int id)
         {
-            var type = App.GetTypes().FirstOrDefault(t => t.Name == kind && t.DeclaringType?.Name == "Resource");
-            return type?.GetFields().FirstOrDefault(f => f.IsLiteral && Convert.ToInt32(f.GetValue(null)) == id)?.Name;
+            return ResourceClass(kind)?.GetFields().FirstOrDefault(f => f.IsLiteral && Convert.ToInt32(f.GetValue(null)) == id)?.Name;
         }
 
         internal static string ResourceFile(string folder, string name)

@@ -76,6 +76,15 @@ namespace Play4TheGAME.Tests
             phone.Boot(Sdcard);
         }
 
+        /// <summary>A device whose database already holds a signed-in user, as a returning user's does.</summary>
+        public static Mobile StoredUser(Server server, int favouriteTeam = 0)
+        {
+            var phone = new Mobile(server);
+            Db.Create(phone.Sdcard);
+            Db.User(phone.Sdcard, "1001", "Asha", favouriteTeam);
+            return phone;
+        }
+
         /// <summary>Runs the commands; returns what the last one printed.</summary>
         public string Do(params string[] commands)
         {
@@ -136,27 +145,27 @@ namespace Play4TheGAME.Tests
         public static void Exec(string sdcard, string sql, params object[] values)
         {
             using (var connection = Open(sdcard))
-            using (var command = connection.CreateCommand())
-            {
-                command.CommandText = sql;
-                foreach (var value in values) command.Parameters.Add(new SqliteParameter { Value = value });
+            using (var command = Command(connection, sql, values))
                 command.ExecuteNonQuery();
-            }
         }
 
         public static List<string> Rows(string sdcard, string sql, params object[] values)
         {
             var rows = new List<string>();
             using (var connection = Open(sdcard))
-            using (var command = connection.CreateCommand())
-            {
-                command.CommandText = sql;
-                foreach (var value in values) command.Parameters.Add(new SqliteParameter { Value = value });
-                using (var reader = command.ExecuteReader())
-                    while (reader.Read())
-                        rows.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture))));
-            }
+            using (var command = Command(connection, sql, values))
+            using (var reader = command.ExecuteReader())
+                while (reader.Read())
+                    rows.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture))));
             return rows;
+        }
+
+        static SqliteCommand Command(SqliteConnection connection, string sql, object[] values)
+        {
+            var command = connection.CreateCommand();
+            command.CommandText = sql;
+            foreach (var value in values) command.Parameters.Add(new SqliteParameter { Value = value });
+            return command;
         }
 
         static SqliteConnection Open(string sdcard)

@@ -14,11 +14,9 @@ namespace Play4TheGAME.Tests
         public void PickingAFavouriteTeamSendsStoresAndShowsItWithTheNewLikes()
         {
             using (var server = new Server(NoQuestions))
-            using (var phone = new Mobile(server))
+            using (var phone = Mobile.StoredUser(server, 8))
             {
                 server.Game.Users["1001"] = new JObject { ["UserID"] = "1001" };
-                Db.Create(phone.Sdcard);
-                Db.User(phone.Sdcard, "1001", "Asha", 8);
                 Db.Exec(phone.Sdcard, "UPDATE Team SET Percentage = CASE TeamID WHEN 8 THEN 60 WHEN 5 THEN 40 ELSE 0 END");
                 Db.Question(phone.Sdcard, 1, 0, 1, "02:00:00", "Who will win the World Cup?", DateTime.Now);
                 phone.Do("start", "tab 1");
@@ -53,10 +51,8 @@ namespace Play4TheGAME.Tests
         public void AnEliminatedTeamShowsTheSecondOverlayAndAnExpiredQuestionTheFirst()
         {
             using (var server = new Server(NoQuestions))
-            using (var phone = new Mobile(server))
+            using (var phone = Mobile.StoredUser(server))
             {
-                Db.Create(phone.Sdcard);
-                Db.User(phone.Sdcard, "1001", "Asha");
                 Db.Exec(phone.Sdcard, "UPDATE Team SET GoneToNextRound = 0 WHERE TeamID = 6");
                 Db.Question(phone.Sdcard, 1, 0, 1, "02:00:00", "Who will win the World Cup?", DateTime.Now.AddHours(-3));
                 phone.Do("start", "tab 1");
@@ -151,10 +147,8 @@ namespace Play4TheGAME.Tests
         {
             using (var server = new Server(NoQuestions))
             {
-                using (var phone = new Mobile(server))
+                using (var phone = Mobile.StoredUser(server))
                 {
-                    Db.Create(phone.Sdcard);
-                    Db.User(phone.Sdcard, "1001", "Asha");
                     var start = DateTime.UtcNow.AddDays(1);
                     Db.Schedule(phone.Sdcard, 186843, start);
                     phone.Do("start", "tab 1", "page QuestionsViewPager 1");
@@ -164,10 +158,8 @@ namespace Play4TheGAME.Tests
                     Assert.Equal("ScorecardErrorMessage TextView \"" + DateTime.SpecifyKind(DateTime.Parse(start.ToString("yyyy-MM-dd HH:mm:ss")), DateTimeKind.Utc).ToLocalTime().ToString("hh:mm tt dddd dd MM yyyy") + "\"", phone.View("ScorecardErrorMessage"));
                     Assert.Null(phone.View("ScoreCardLayout"));
                 }
-                using (var phone = new Mobile(server))
+                using (var phone = Mobile.StoredUser(server))
                 {
-                    Db.Create(phone.Sdcard);
-                    Db.User(phone.Sdcard, "1001", "Asha");
                     phone.Do("start", "tab 1", "page QuestionsViewPager 1");
                     Assert.Equal("ScorecardErrorMessage TextView \"No Next Match\"", phone.View("ScorecardErrorMessage"));
                 }

@@ -98,12 +98,10 @@ namespace Play4TheGAME.Tests
         public void AReturningUserGetsQuestion2AndTheScoreRefreshedThenTheTabs()
         {
             using (var server = new Server(OnlyQuestion2))
-            using (var phone = new Mobile(server))
+            using (var phone = Mobile.StoredUser(server))
             {
                 server.Game.Users["1001"] = new JObject { ["UserID"] = "1001" };
                 server.Game.Answers.Add(new JObject { ["UserID"] = "1001", ["QuestionID"] = 1, ["Response"] = 5 });
-                Db.Create(phone.Sdcard);
-                Db.User(phone.Sdcard, "1001", "Asha");
                 phone.Do("start");
                 Assert.StartsWith("activity TabActivity", phone.Screen);
                 Assert.Equal(new[] { "120|7|5" }, Db.Rows(phone.Sdcard, "SELECT Score, Rank, FavouriteTeam FROM User"));

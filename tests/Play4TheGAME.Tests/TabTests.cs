@@ -7,19 +7,11 @@ namespace Play4TheGAME.Tests
     /// <summary>Jobs 5 to 8: the tabs, Home, Fixtures and Map, for a stored user.</summary>
     public class TabTests
     {
-        static Mobile StoredUser(Server server, int favouriteTeam = 0)
-        {
-            var phone = new Mobile(server);
-            Db.Create(phone.Sdcard);
-            Db.User(phone.Sdcard, "1001", "Asha", favouriteTeam);
-            return phone;
-        }
-
         [Fact]
         public void TabsAndSwipesChangePageAndBackReturnsHomeThenLeaves()
         {
             using (var server = new Server())
-            using (var phone = StoredUser(server))
+            using (var phone = Mobile.StoredUser(server))
             {
                 phone.Do("start");
                 Assert.Contains("tabs [Home] question location calendar", phone.Screen);
@@ -41,7 +33,7 @@ namespace Play4TheGAME.Tests
         public void HomeShowsTheFavouriteTeamsNextMatchATickingCountdownScoreRankOverlaysShareAndLink()
         {
             using (var server = new Server())
-            using (var phone = StoredUser(server, 5))
+            using (var phone = Mobile.StoredUser(server, 5))
             {
                 Db.Exec(phone.Sdcard, "UPDATE User SET Score = 42, Rank = 3");
                 Db.Schedule(phone.Sdcard, 186842, DateTime.UtcNow.AddDays(2).AddMinutes(5));
@@ -77,14 +69,14 @@ namespace Play4TheGAME.Tests
         {
             using (var server = new Server())
             {
-                using (var phone = StoredUser(server, 6))
+                using (var phone = Mobile.StoredUser(server, 6))
                 {
                     Db.Schedule(phone.Sdcard, 186843, DateTime.UtcNow.AddDays(1));
                     phone.Do("start");
                     Assert.Equal("NextMatchBetween TextView \"AFG V BAN\"", phone.View("NextMatchBetween"));
                     Assert.Equal("NextMatchVenue TextView \"Canberra\"", phone.View("NextMatchVenue"));
                 }
-                using (var phone = StoredUser(server, 6))
+                using (var phone = Mobile.StoredUser(server, 6))
                 {
                     Db.Schedule(phone.Sdcard, 186885, DateTime.UtcNow.AddDays(1));
                     phone.Do("start");
@@ -97,7 +89,7 @@ namespace Play4TheGAME.Tests
         public void FixturesListEveryMatchWithFlagsWinnersAndLiveMarkerAndScrollToTheLiveMatch()
         {
             using (var server = new Server())
-            using (var phone = StoredUser(server))
+            using (var phone = Mobile.StoredUser(server))
             {
                 Db.Exec(phone.Sdcard, "UPDATE Match SET WinningTeam = 7 WHERE MatchID = 186837");
                 Db.Schedule(phone.Sdcard, 186845, DateTime.UtcNow.AddHours(-1));
@@ -127,7 +119,7 @@ namespace Play4TheGAME.Tests
         public void MapShowsTheGroundAndItsButtonOpensTheAppsPage()
         {
             using (var server = new Server())
-            using (var phone = StoredUser(server))
+            using (var phone = Mobile.StoredUser(server))
             {
                 phone.Do("start", "tab 2");
                 Assert.Equal("GroundFullview ImageView image=grade_3_ground", phone.View("GroundFullview"));
