@@ -54,7 +54,7 @@ namespace Android.Content
 
         public ComponentName StartService(Intent service)
         {
-            Host.RunService((App.Service)Activator.CreateInstance(service.Component), service);
+            Host.Post(() => Host.RunService((App.Service)Activator.CreateInstance(service.Component), service));
             return new ComponentName(service.Component);
         }
     }

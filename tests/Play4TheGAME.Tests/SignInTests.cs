@@ -17,7 +17,7 @@ namespace Play4TheGAME.Tests
         [Fact]
         public void SignInRegistersWithTheLocationStoresTheUserSchedulesServicesAndOpensTheTutorial()
         {
-            using (var server = new Server(new { Questions = new[] { new { QuestionID = 1, MatchID = 0, Epoch = 1, Timer = "23:00:00", QuestionText = "Who will win the World Cup?", NotificationText = "Pick your team" } } }))
+            using (var server = new Server(new { Questions = new[] { new { QuestionID = 1, MatchID = 0, Epoch = 1, Timer = "23:00:00", QuestionText = "Who will win the World Cup?", NotificationText = "Pick your team" }, new { QuestionID = 2, MatchID = 186837, Epoch = 1, Timer = "00:30:00", QuestionText = "Who will win this match?", NotificationText = "NZ v SL is live" } } }))
             using (var phone = new Mobile(server))
             {
                 phone.Do("account 1001 Asha", "location 12.5 77.25", "start");
@@ -32,6 +32,8 @@ namespace Play4TheGAME.Tests
                 Assert.Equal("6", phone.Call(typeof(SignInTests), nameof(AlarmCount)));
                 Assert.Equal(new[] { "1|Who will win the World Cup?|23:00:00" }, Db.Rows(phone.Sdcard, "SELECT Epoch, QuestionText, Timer FROM QuestionForMe WHERE QuestionID = 1"));
                 Assert.Contains("notification 999 \"Play4TheGAME\" \"Pick your team\"", phone.Screen);
+                Assert.Equal(new[] { "186837|Who will win this match?" }, Db.Rows(phone.Sdcard, "SELECT MatchID, QuestionText FROM QuestionForMe WHERE QuestionID = 2"));
+                Assert.Contains("notification 1000 \"Play4TheGAME\" \"NZ v SL is live\"", phone.Screen);
                 Assert.StartsWith("activity TutorialActivity", phone.Screen);
             }
         }
