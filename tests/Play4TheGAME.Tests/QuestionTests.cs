@@ -157,6 +157,8 @@ namespace Play4TheGAME.Tests
                     Assert.Equal("Team2NameTextView TextView \"BAN\"", phone.View("Team2NameTextView"));
                     Assert.Equal("ScorecardErrorMessage TextView \"" + DateTime.SpecifyKind(DateTime.Parse(start.ToString("yyyy-MM-dd HH:mm:ss")), DateTimeKind.Utc).ToLocalTime().ToString("hh:mm tt dddd dd MM yyyy") + "\"", phone.View("ScorecardErrorMessage"));
                     Assert.Null(phone.View("ScoreCardLayout"));
+                    Assert.Null(phone.View("LockedButton"));
+                    Assert.Null(phone.View("ChancesText"));
                 }
                 using (var phone = Mobile.StoredUser(server))
                 {
