@@ -10,14 +10,15 @@ namespace Play4TheGAME.Tests
     /// <summary>Jobs 2, 3 and 17: sign-in and registration, the returning user, status updates.</summary>
     public class SignInTests
     {
-        static readonly object OnlyQuestion2 = new { Questions = new[] { new { QuestionID = 2, MatchID = 186837, Epoch = 1, Timer = "00:30:00", QuestionText = "Who will win this match?", NotificationText = "NZ v SL is live" } } };
+        static readonly object Question2 = new { QuestionID = 2, MatchID = 186837, Epoch = 1, Timer = "00:30:00", QuestionText = "Who will win this match?", NotificationText = "NZ v SL is live" };
+        static readonly object OnlyQuestion2 = new { Questions = new[] { Question2 } };
 
         public static string AlarmCount() { lock (AlarmManager.Alarms) return AlarmManager.Alarms.Count.ToString(); }
 
         [Fact]
         public void SignInRegistersWithTheLocationStoresTheUserSchedulesServicesAndOpensTheTutorial()
         {
-            using (var server = new Server(new { Questions = new[] { new { QuestionID = 1, MatchID = 0, Epoch = 1, Timer = "23:00:00", QuestionText = "Who will win the World Cup?", NotificationText = "Pick your team" }, new { QuestionID = 2, MatchID = 186837, Epoch = 1, Timer = "00:30:00", QuestionText = "Who will win this match?", NotificationText = "NZ v SL is live" } } }))
+            using (var server = new Server(new { Questions = new object[] { new { QuestionID = 1, MatchID = 0, Epoch = 1, Timer = "23:00:00", QuestionText = "Who will win the World Cup?", NotificationText = "Pick your team" }, Question2 } }))
             using (var phone = new Mobile(server))
             {
                 phone.Do("account 1001 Asha", "location 12.5 77.25", "start");
