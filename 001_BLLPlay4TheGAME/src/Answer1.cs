@@ -29,16 +29,19 @@ namespace BLL_Play4TheGAME
 					//this lock we need to recheck if _answer1 == null
 					if (_answer1 == null) 
 					{
-						_answer1 = new Answer1 ();
+						// Built in a local and published only once loaded, so the unlocked check
+						// above never hands out a half-loaded answer.
+						Answer1 answer1 = new Answer1 ();
 						dalAns1Obj = DAL_Play4TheGAME.Answer1.GetMyInstance ();
 						// If loading fails, the answer keeps default IDs and Epoch 0 and is never
 						// loaded again.
 						if (dalAns1Obj!=null && dalAns1Obj.UpdateAnswer1FromDB ()) 
 						{
-							_answer1.AnswerTeamID = dalAns1Obj.AnswerTeamID;
-							_answer1.Epoch = dalAns1Obj.Epoch;
-							_answer1.MatchID = dalAns1Obj.MatchID;
+							answer1.AnswerTeamID = dalAns1Obj.AnswerTeamID;
+							answer1.Epoch = dalAns1Obj.Epoch;
+							answer1.MatchID = dalAns1Obj.MatchID;
 						}
+						_answer1 = answer1;
 					}
 				}
 			}

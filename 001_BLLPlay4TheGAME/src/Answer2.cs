@@ -28,17 +28,19 @@ namespace BLL_Play4TheGAME
 					//this lock we need to recheck if _answer2 == null
 					if (_answer2 == null) 
 					{
-						_answer2 = new Answer2 ();
+						// Published only once loaded, as in Answer1.
+						Answer2 answer2 = new Answer2 ();
 						dalAns2Obj = DAL_Play4TheGAME.Answer2.GetMyInstance ();
 						// The load is a static call, so its result comes from the class, not from
 						// the dalAns2Obj instance checked here.
 						if (dalAns2Obj!=null && DAL_Play4TheGAME.Answer2.UpdateAnswer2FromDB ()) 
 						{
-							_answer2.MatchID = dalAns2Obj.MatchID;
-							_answer2.AnswerTeamID = dalAns2Obj.AnswerTeamID;
-							_answer2.Epoch = dalAns2Obj.Epoch;
-							_answer2.Chances = dalAns2Obj.Chances;
+							answer2.MatchID = dalAns2Obj.MatchID;
+							answer2.AnswerTeamID = dalAns2Obj.AnswerTeamID;
+							answer2.Epoch = dalAns2Obj.Epoch;
+							answer2.Chances = dalAns2Obj.Chances;
 						}
+						_answer2 = answer2;
 					}
 				}
 			}

@@ -26,19 +26,22 @@ namespace BLL_Play4TheGAME
 					//this lock we need to recheck if _question1 == null
 					if (_question1 == null) 
 					{
-						_question1 = new Question1 ();
+						// Published only once loaded, so the unlocked check above never hands out
+						// a half-loaded question.
+						Question1 question1 = new Question1 ();
 						dalQ1Obj = DAL_Play4TheGAME.Question1.GetMyInstance ();
 						// On failure the question keeps null text and a default Timestamp, with no
 						// retry.
 						if (dalQ1Obj!=null && DAL_Play4TheGAME.Question1.GetUpdatedQuestion1FromDB ()) 
 						{
-							_question1.MatchID = dalQ1Obj.MatchID;
-							_question1.Epoch = dalQ1Obj.Epoch;
-							_question1.NotificationText = dalQ1Obj.NotificationText;
-							_question1.Text = dalQ1Obj.Text;
-							_question1.Timer = dalQ1Obj.Timer;
-							_question1.Timestamp = dalQ1Obj.Timestamp;
+							question1.MatchID = dalQ1Obj.MatchID;
+							question1.Epoch = dalQ1Obj.Epoch;
+							question1.NotificationText = dalQ1Obj.NotificationText;
+							question1.Text = dalQ1Obj.Text;
+							question1.Timer = dalQ1Obj.Timer;
+							question1.Timestamp = dalQ1Obj.Timestamp;
 						}
+						_question1 = question1;
 					}
 				}
 			}

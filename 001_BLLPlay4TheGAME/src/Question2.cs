@@ -26,19 +26,22 @@ namespace BLL_Play4TheGAME
 					//this lock we need to recheck if _question2 == null
 					if (_question2 == null) 
 					{
-						_question2 = new Question2 ();
+						// Published only once loaded, so the unlocked check above never hands out
+						// a half-loaded question.
+						Question2 question2 = new Question2 ();
 						dalQ2Obj = DAL_Play4TheGAME.Question2.GetMyInstance ();
 						// On failure the question keeps null text and a default Timestamp, with no
 						// retry.
 						if (dalQ2Obj!=null && DAL_Play4TheGAME.Question2.GetUpdatedQuestion2FromDB ()) 
 						{
-							_question2.MatchID = dalQ2Obj.MatchID;
-							_question2.Epoch = dalQ2Obj.Epoch;
-							_question2.NotificationText = dalQ2Obj.NotificationText;
-							_question2.Text = dalQ2Obj.Text;
-							_question2.Timer = dalQ2Obj.Timer;
-							_question2.Timestamp = dalQ2Obj.Timestamp;
+							question2.MatchID = dalQ2Obj.MatchID;
+							question2.Epoch = dalQ2Obj.Epoch;
+							question2.NotificationText = dalQ2Obj.NotificationText;
+							question2.Text = dalQ2Obj.Text;
+							question2.Timer = dalQ2Obj.Timer;
+							question2.Timestamp = dalQ2Obj.Timestamp;
 						}
+						_question2 = question2;
 					}
 				}
 			}
