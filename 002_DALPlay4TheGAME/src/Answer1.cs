@@ -62,7 +62,7 @@ namespace DAL_Play4TheGAME
 					//Create the SQLite command
 					SqliteCommand myCommand = dbConn._Connection.CreateCommand ();
 					//Assign the Select command
-					myCommand.CommandText = "SELECT MatchID, Epoch, TeamID FROM LastResponse WHERE [QuestionID] = 1 AND Epoch IN (Select MAX(Epoch) from LastResponse);";
+					myCommand.CommandText = "SELECT MatchID, Epoch, TeamID FROM LastResponse WHERE [QuestionID] = 1 AND Epoch IN (Select MAX(Epoch) from LastResponse WHERE [QuestionID] = 1);";
 					//Execute the Select command and assign the result to returnValues object
 					SqliteDataReader returnValues = myCommand.ExecuteReader ();
 					//While the returnValues has next row
@@ -77,6 +77,8 @@ namespace DAL_Play4TheGAME
 						this.AnswerTeamID = Convert.ToInt32(returnValues["TeamID"]);
 						check = true;
 					}
+					returnValues.Close ();
+					myCommand.Dispose ();
 				}
 			}
 			catch (Exception e)
@@ -86,7 +88,7 @@ namespace DAL_Play4TheGAME
 			}
 			// The connection is closed here rather than in a finally block, and this step also
 			// runs after a caught exception.
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}
@@ -130,7 +132,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}

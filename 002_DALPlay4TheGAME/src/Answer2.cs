@@ -79,6 +79,8 @@ namespace DAL_Play4TheGAME
 							Updated = false;
 						}
 					}
+					returnValues.Close ();
+					myCommand.Dispose ();
 				}
 			}
 			catch(Exception e)
@@ -86,7 +88,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection .State == ConnectionState.Open) {
+			if (dbConn._Connection != null && dbConn._Connection .State == ConnectionState.Open) {
 				dbConn._Connection.Close ();
 			}
 			return Updated;
@@ -125,7 +127,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection .State == ConnectionState.Open) {
+			if (dbConn._Connection != null && dbConn._Connection .State == ConnectionState.Open) {
 				dbConn._Connection.Close ();
 			}
 			return Updated;

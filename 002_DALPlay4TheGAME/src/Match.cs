@@ -62,7 +62,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}
@@ -98,7 +98,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}
@@ -130,9 +130,9 @@ namespace DAL_Play4TheGAME
 						MatchNo = returnValues ["MatchNo"].ToString();
 						Venue = returnValues ["Venue"].ToString();
 						Start = Convert.ToDateTime(returnValues ["Start"]);
-						// The column is named End in brackets and quoted, so the reader key keeps
-						// the quotes and brackets as written.
-						End = Convert.ToDateTime(returnValues ["\"[End]\""]);
+						// The column is declared as "[End]", so its name keeps the brackets but not
+						// the quotes.
+						End = Convert.ToDateTime(returnValues ["[End]"]);
 						// A NULL team column reads as 0, so 0 stands for a team that is not set.
 						TeamID1 = returnValues["Team1"]!= DBNull.Value ? Convert.ToInt32(returnValues["Team1"]) : 0;
 						TeamID2 = returnValues["Team2"]!= DBNull.Value ? Convert.ToInt32(returnValues["Team2"]) : 0;
@@ -143,6 +143,8 @@ namespace DAL_Play4TheGAME
 						check = true;
 
 					}
+					returnValues.Close ();
+					myCommand.Dispose ();
 
 				}
 			}
@@ -151,7 +153,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}

@@ -81,6 +81,8 @@ namespace DAL_Play4TheGAME
 						match.MatchStatus = status == null ? (int?)null : Convert.ToInt32(status);
 						All.Add(match);
 					}
+					returnValues.Close ();
+					myCommand.Dispose ();
 
 				}
 			}
@@ -91,7 +93,7 @@ namespace DAL_Play4TheGAME
 			}
 			// A failure partway through leaves All holding only the rows read so far, because the
 			// list was cleared first.
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}

@@ -79,6 +79,8 @@ namespace DAL_Play4TheGAME
 						Updated = true;
 
 					}
+					returnValues.Close ();
+					myCommand.Dispose ();
 				}
 
 			}
@@ -87,7 +89,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}
@@ -130,7 +132,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}

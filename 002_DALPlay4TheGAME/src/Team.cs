@@ -67,6 +67,8 @@ namespace DAL_Play4TheGAME
 						check = true;
 
 					}
+					returnValues.Close ();
+					myCommand.Dispose ();
 
 				}
 			}
@@ -75,7 +77,7 @@ namespace DAL_Play4TheGAME
 				Console.WriteLine (e.StackTrace);
 				Console.WriteLine (e.Message);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}
@@ -113,7 +115,7 @@ namespace DAL_Play4TheGAME
 				// Only the stack trace is logged here, not the message.
 				Console.WriteLine (e.StackTrace);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}
@@ -149,7 +151,7 @@ namespace DAL_Play4TheGAME
 			{
 				Console.WriteLine (e.StackTrace);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}
@@ -185,7 +187,7 @@ namespace DAL_Play4TheGAME
 			{
 				Console.WriteLine (e.StackTrace);
 			}
-			if (dbConn._Connection.State == ConnectionState.Open) 
+			if (dbConn._Connection != null && dbConn._Connection.State == ConnectionState.Open) 
 			{
 				dbConn._Connection.Close ();
 			}

@@ -124,6 +124,8 @@ namespace DAL_Play4TheGAME
                         team.GoneToNextRound = Convert.ToBoolean(reader["GoneToNextRound"]);
                         All.Add(team);
                     }
+                    reader.Close();
+                    command.Dispose();
                 }
             }
             catch (Exception exc)

@@ -188,6 +188,8 @@ namespace DAL_Play4TheGAME
                             result = true;
                         }
                     }
+                    reader.Close();
+                    command.Dispose();
                 }
             }
             catch (Exception exc)

@@ -18,15 +18,18 @@ namespace Play4TheGAME.Tests
             q2.MatchID = 186840; q2.Epoch = 2; q2.Timer = "00:20:00"; q2.Text = "Who wins?"; q2.NotificationText = "Live"; q2.Timestamp = new DateTime(2026, 12, 2, 11, 0, 0);
             var a1 = Answer1.GetMyInstance();
             a1.MatchID = 0; a1.Epoch = 3; a1.AnswerTeamID = 8;
-            return q1.UpdateQuestion1InDB() + " " + q2.UpdateQuestion2InDB() + " " + a1.InsertAnswer1InDB();
+            var a2 = Answer2.GetMyInstance();
+            a2.MatchID = 186840; a2.Epoch = 5; a2.AnswerTeamID = 10; a2.Chances = 70;
+            return q1.UpdateQuestion1InDB() + " " + q2.UpdateQuestion2InDB() + " " + a1.InsertAnswer1InDB() + " " + a2.UpdateAnswer2InDB();
         }
 
         public static string ReadQuestionsAndAnswer()
         {
             Question q1 = Question1.GetMyInstance(), q2 = Question2.GetMyInstance();
             var a1 = Answer1.GetMyInstance();
+            var a2 = Answer2.GetMyInstance();
             return string.Join("|", q1.Epoch, q1.Timer, q1.Text, q1.NotificationText, q1.Timestamp.ToString("s"),
-                q2.MatchID, q2.Epoch, q2.Timer, q2.Text, q2.Timestamp.ToString("s"), a1.MatchID, a1.Epoch, a1.AnswerTeamID);
+                q2.MatchID, q2.Epoch, q2.Timer, q2.Text, q2.Timestamp.ToString("s"), a1.MatchID, a1.Epoch, a1.AnswerTeamID, a2.Epoch, a2.AnswerTeamID, a2.Chances);
         }
 
         [Fact]
@@ -37,11 +40,24 @@ namespace Play4TheGAME.Tests
             {
                 sdcard = first.Sdcard;
                 Db.Create(sdcard);
-                Assert.Equal("True True True", first.Call(typeof(LayerTests), nameof(StoreQuestionsAndAnswer)));
+                Assert.Equal("True True True True", first.Call(typeof(LayerTests), nameof(StoreQuestionsAndAnswer)));
             }
             using (var second = new Mobile(null, sdcard))
-                Assert.Equal("3|05:00:00|Who will win the cup?|Pick|2026-12-01T10:30:00|186840|2|00:20:00|Who wins?|2026-12-02T11:00:00|0|3|8",
+                Assert.Equal("3|05:00:00|Who will win the cup?|Pick|2026-12-01T10:30:00|186840|2|00:20:00|Who wins?|2026-12-02T11:00:00|0|3|8|5|10|70",
                     second.Call(typeof(LayerTests), nameof(ReadQuestionsAndAnswer)));
+        }
+
+        public static string LoadWithoutDatabase()
+        {
+            return string.Join(" ", Matches.GetMyInstance().All.Count, Teams.GetMyInstance().All.Count, Question1.GetMyInstance().Text ?? "none",
+                Question2.GetMyInstance().Text ?? "none", Answer1.GetMyInstance().Epoch, Answer2.GetMyInstance().Epoch);
+        }
+
+        [Fact]
+        public void WithoutTheDatabaseTheStoresLoadEmptyInsteadOfThrowing()
+        {
+            using (var phone = new Mobile(null))
+                Assert.Equal("0 0 none none 0 0", phone.Call(typeof(LayerTests), nameof(LoadWithoutDatabase)));
         }
 
         public static string LiveMatches()
