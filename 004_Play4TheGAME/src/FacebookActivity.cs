@@ -340,6 +340,12 @@ namespace Play4TheGAME
                     {
                         gotoTheApp();
                     }
+                    else if (graphUser == null)
+                    {
+                        // The login failed or was cancelled: the button comes back for another try.
+                        _LoginButton.Visibility = ViewStates.Visible;
+                        ErrorTextView.Visibility = ViewStates.Gone;
+                    }
                 }
 
             }
@@ -605,10 +611,9 @@ namespace Play4TheGAME
 
             Intent newintent = new Intent(this, typeof(TabActivity));
             newintent.PutExtra("redirectTo", gotoTab);
-            // Request code 0 with CancelCurrent cancels the PendingIntent of any earlier
-            // notification from here. Only the newest notification carries a working redirectTo
-            // extra.
-            PendingIntent pendingIntent = PendingIntent.GetActivity(this, 0, newintent, PendingIntentFlags.CancelCurrent);
+            // The question ID is the request code, so CancelCurrent replaces only the PendingIntent
+            // of the same question's notification.
+            PendingIntent pendingIntent = PendingIntent.GetActivity(this, response.QuestionID, newintent, PendingIntentFlags.CancelCurrent);
 
             // QuestionID 1 uses the first notification type; every other ID uses the second.
             if (response.QuestionID == 1)

@@ -75,6 +75,14 @@ namespace Play4TheGAME
             _Context = null;
         }
 
+        /// <summary>
+        /// Stops the countdown for good; the tab activity calls it when it is destroyed.
+        /// </summary>
+        public void StopTimer()
+        {
+            _HomeScreenTimer.Stop();
+        }
+
         public void LoadHomeLayout(View itemView)
         {
             _UserFavouriteTeamFlag = itemView.FindViewById<ImageView>(Resource.Id.UserFavouriteTeamFlag);
@@ -207,9 +215,8 @@ namespace Play4TheGAME
                 if (Matches.GetMyInstance().NextMatch(_User.FavTeam.ID) > 0)
                 {
                     match = Matches.GetMyInstance().All.Where(a => a.ID == Matches.GetMyInstance().NextMatch(_User.FavTeam.ID)).FirstOrDefault();
-                    // First() throws if either team ID is not found in Teams. Unlike the fallback
-                    // path, this branch does not check for a 0 team ID.
-                    _NextMatchBetween.Text = Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID1).First().ShortName + " V " + Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID2).First().ShortName;
+                    // A team not decided yet (ID 0) shows as "TBD".
+                    _NextMatchBetween.Text = (Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID1).FirstOrDefault()?.ShortName ?? "TBD") + " V " + (Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID2).FirstOrDefault()?.ShortName ?? "TBD");
                     // Match.Start is converted to local time, so that it can be subtracted from
                     // DateTime.Now below.
                     _NextMatchTime.Text = match.Start.ToLocalTime().ToString("hh:mm tt dddd dd MM yyyy");
@@ -260,11 +267,11 @@ namespace Play4TheGAME
 
         private void _UserHasNoFavouriteTeam(Match match)
         {
-            // Only TeamID1 is checked here. When TeamID1 is 0 or the match is null, placeholder
-            // text is shown.
+            // When TeamID1 is 0 or the match is null, placeholder text is shown; a second team not
+            // decided yet shows as "TBD".
             if (match != null && match.TeamID1 != 0)
             {
-                _NextMatchBetween.Text = Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID1).First().ShortName + " V " + Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID2).First().ShortName;
+                _NextMatchBetween.Text = Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID1).First().ShortName + " V " + (Teams.GetMyInstance().All.Where(a => a.ID == match.TeamID2).FirstOrDefault()?.ShortName ?? "TBD");
                 _NextMatchTime.Text = match.Start.ToLocalTime().ToString("hh:mm tt dddd dd MM yyyy");
                 _NextMatchVenue.Text = match.Venue;
             }

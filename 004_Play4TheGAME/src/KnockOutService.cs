@@ -106,13 +106,11 @@ namespace Play4TheGAME
 						MatchDataContract mdc = matchesList.Where(a => a.MatchID == matchObj.ID).FirstOrDefault();
 						if(mdc != null)
 						{
-							// The server may return a match whose teams are still undecided; those
-							// are skipped and stay at 0.
-							if(mdc.Team1 != null)
+							// The server may return a match whose teams, or one of them, are still
+							// undecided; those are skipped and stay at 0, to be asked for again.
+							if(mdc.Team1 != null && mdc.Team2 != null)
 							{
 								matchObj.TeamID1 = (int)mdc.Team1;
-								// Team2 is cast without a null check, so a result with Team1 set
-								// is expected to have Team2 set as well.
 								matchObj.TeamID2 = (int)mdc.Team2;
 								
 								Matches.GetMyInstance().UpdateMatchTeams(matchObj.ID,matchObj.TeamID1,matchObj.TeamID2);
@@ -124,10 +122,11 @@ namespace Play4TheGAME
 						}	
 					}
 					
-					// Any team not placed in a newly filled match is marked as not moving on.
+					// Any team not placed in a newly filled match is marked as not moving on; when
+					// no match was filled, no team is marked.
 					foreach(Team team in Teams.GetMyInstance().All)
 					{
-						if (!lstMatchFinalIds.Contains(team.ID)) 
+						if (lstMatchFinalIds.Count > 0 && !lstMatchFinalIds.Contains(team.ID)) 
 						{
 								lstMatchNFIds.Add (team.ID);
 						}

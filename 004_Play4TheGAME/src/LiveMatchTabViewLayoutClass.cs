@@ -164,12 +164,18 @@ namespace Play4TheGAME
         }
        
         /// <summary>
-        /// The finalizer only drops the activity reference. The timers are never stopped here, so
-        /// they can keep firing after the view is gone.
+        /// The finalizer only drops the activity reference; StopTimers stops the timers when the
+        /// page is discarded.
         /// </summary>
         ~LiveMatchTabViewLayoutClass()
         {
             _Context = null;
+        }
+
+        public void StopTimers()
+        {
+            _UILiveScoreTimer.Stop();
+            _QuestionTwoTimer.Stop();
         }
 
         /// <summary>
@@ -562,13 +568,10 @@ namespace Play4TheGAME
              else
              {
 
-                 // Whether there is a connection or not, the question's Timer is set to "00:00:00"
-                 // and saved. Once saved, _QuestionTwoDisplay stops offering this question again.
+                 // Once the server takes the answer, the question's Timer is set to "00:00:00"
+                 // and saved, and _QuestionTwoDisplay stops offering this question again.
                  if(_Difference > TimeSpan.Zero)
                  {
-                   ((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).Timer = "00:00:00";
-
-                     Question2.GetMyInstance().UpdateQuestion2InDB();
                    _Difference = TimeSpan.Zero;
                    _QuestionTwoTimer.Stop();
 
@@ -664,10 +667,12 @@ namespace Play4TheGAME
                    var ws = new TakeMyAnswerWebService(_Context);
 
                    // The answer is only written to the local DB after the server accepts it. If
-                   // sending fails, the screen still shows the answer as locked, but nothing is
-                   // saved.
+                   // sending fails, nothing is saved and the question stays open, so the next
+                   // refresh offers it again.
                    if (ws.TakemyAnswer(requestBody) == true)
                    {
+                            ((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).Timer = "00:00:00";
+                            Question2.GetMyInstance().UpdateQuestion2InDB();
                             if (answer2.UpdateAnswer2InDB() == true)
                             {
                                 _Difference = TimeSpan.Zero;
@@ -700,7 +705,8 @@ namespace Play4TheGAME
 
         /// <summary>
         /// Reads the live scorecards, fills in the score table for the selected match, and then
-        /// refreshes the question area. It assumes Reload has already filled matchIds.
+        /// refreshes the question area. It uses the matchIds Reload filled, or fills them when
+        /// the scorecards arrived after Reload.
         /// </summary>
         private void _UpdateScoreCard()
         {
@@ -709,6 +715,16 @@ namespace Play4TheGAME
 
             if (((ScoreCards.GetMyInstance().All != null) && (ScoreCards.GetMyInstance().All.Count > 0)))
             {
+                if (matchIds == null)
+                {
+                    matchIds = ScoreCards.GetMyInstance().All.OrderBy(s => s.MatchID).Select(s => s.MatchID).Distinct().ToList();
+                    // The next-match message Reload showed gives way to the scorecard.
+                    _Context.RunOnUiThread(() =>
+                    {
+                        _ScorecardErrorMessage.Visibility = ViewStates.Gone;
+                        _VsTextView.Visibility = ViewStates.Visible;
+                    });
+                }
                 if (matchIds.Count > 1)
                 {
 
@@ -815,9 +831,8 @@ namespace Play4TheGAME
         private void _QuestionTwoDisplay(int matchId)
         {
 
-            // This line changes visibility directly, not through RunOnUiThread, although the
-            // 15-second timer thread can call it.
-            _QuestionTwoLayout.Visibility = ViewStates.Visible;
+            // The 15-second timer thread calls this too, so the change goes through RunOnUiThread.
+            _Context.RunOnUiThread(() => { _QuestionTwoLayout.Visibility = ViewStates.Visible; });
 
             // A question is open when it is for this match and its saved Timer is not "00:00:00".
             // The code sets Timer to that value once the answer is locked or expired.
@@ -1033,15 +1048,15 @@ namespace Play4TheGAME
             if(matchContractList != null && matchContractList.Count > 0)
             {
                 // Any team placed into a returned fixture counts as going through. Every other
-                // team in Teams is recorded as not going through.
+                // team in Teams is recorded as not going through, once some fixture is filled.
                 foreach (var matchObj in Matches.GetMyInstance().All)
                 {
                     var matchIdsList = matchContractList.Where(a => a.MatchID == matchObj.ID).FirstOrDefault();
 
-                    if(matchIdsList != null && matchIdsList.Team1 != null)
+                    // A fixture with either team still undecided is skipped, as in KnockOutService.
+                    if(matchIdsList != null && matchIdsList.Team1 != null && matchIdsList.Team2 != null)
                     {
                         matchObj.TeamID1 = matchIdsList.Team1.Value;
-                        // Team2 is read with .Value. Only Team1 is null-checked above.
                         matchObj.TeamID2 = matchIdsList.Team2.Value;
                         teamWon.Add(matchObj.TeamID1);
                         teamWon.Add(matchObj.TeamID2);
@@ -1050,7 +1065,7 @@ namespace Play4TheGAME
 
                 foreach(var team in Teams.GetMyInstance().All)
                 {
-                    if(!teamWon.Contains(team.ID))
+                    if(teamWon.Count > 0 && !teamWon.Contains(team.ID))
                     {
                         teamLoss.Add(team.ID);
                     }

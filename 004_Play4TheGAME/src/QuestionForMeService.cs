@@ -104,7 +104,7 @@ namespace Play4TheGAME
                             {
                                 Matches _MatchesSA = Matches.GetMyInstance();
 
-                                _MatchesSA.UpdateMatchStatus(_Response.MatchID, _MatchResultResponse.WinningTeam.Value);
+                                _MatchesSA.UpdateMatchStatus(_Response.MatchID, _MatchResultResponse.WinningTeam);
 
                                 UserScoreCardWebService _UserScoreCardWebService = new UserScoreCardWebService(this);
                                 // The score is fetched only after the match status is updated, and
@@ -136,9 +136,9 @@ namespace Play4TheGAME
 
             Intent _Intent = new Intent(this, typeof(TabActivity));
             _Intent.PutExtra("redirectTo", gotoTab);
-            // Request code 0 with CancelCurrent means each new notification cancels the previous
-            // pending intent, so only the latest notification's tap carries a valid redirect.
-            PendingIntent _PendingIntent = PendingIntent.GetActivity(this, 0, _Intent, PendingIntentFlags.CancelCurrent);
+            // The question ID is the request code, so CancelCurrent replaces only the pending intent
+            // of the same question's notification and the other notification's tap still works.
+            PendingIntent _PendingIntent = PendingIntent.GetActivity(this, response.QuestionID, _Intent, PendingIntentFlags.CancelCurrent);
 
             if (response.QuestionID == 1)
             {

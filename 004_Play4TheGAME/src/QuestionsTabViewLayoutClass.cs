@@ -64,6 +64,7 @@ namespace Play4TheGAME
 			_FavouriteCountryQuestionTab.Gravity = GravityFlags.Center;
 	
 			_LiveScoreCardTab = itemView.FindViewById<Button>(Resource.Id.btnLiveScoreCardTab);
+			_LiveScoreCardTab.SetTextColor(Color.DarkGray);
 
 			// The adapter must be set before CurrentItem, or the page selection has nothing to
 			// apply to.
@@ -89,7 +90,6 @@ namespace Play4TheGAME
 				
 			};
 			
-			_LiveScoreCardTab.SetTextColor(Color.DarkGray);
 			_LiveScoreCardTab.Click += delegate 
 			{ 	
 				_QuestionsViewPager.CurrentItem = 1;
@@ -98,6 +98,15 @@ namespace Play4TheGAME
 			
 		}
 		
+		/// <summary>
+		/// Stops the live page's timers when this screen's page is discarded; the next LoadQuestion
+		/// builds a new live page with its own timers.
+		/// </summary>
+		public void StopTimers()
+		{
+			((QuestionsAdapter)_QuestionsViewPager.Adapter)._LiveMatchTabViewObj.StopTimers();
+		}
+
 		public void OnPageScrollStateChanged(int state)
 		{
 		}

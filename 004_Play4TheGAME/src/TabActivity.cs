@@ -140,6 +140,7 @@ namespace Play4TheGAME
         {
             base.OnDestroy();
             _UIHelper.OnDestroy();           
+            _Home.StopTimer();
         }
 
         public override void OnBackPressed()
@@ -336,6 +337,8 @@ namespace Play4TheGAME
             public override void DestroyItem(ViewGroup collection, int position, Java.Lang.Object view)
             {
                 collection.RemoveView((RelativeLayout)view);
+                if (position == 1)
+                    _Questions.StopTimers();
             }
             #endregion
 

@@ -98,8 +98,14 @@ namespace Play4TheGAME.Tests
                 Assert.Equal("ChancesText TextView \"80% chances New Zealand will win.\"", phone.View("ChancesText"));
                 phone.Do("online off", "tap LockMyAnswerSeek");
                 Assert.Contains("dialog \"Oops\" \"Please connect to the internet to answer.\" [Ok]", phone.Screen);
+                var user = server.Game.Users["1001"];
+                server.Game.Users.Remove("1001");
                 phone.Do("dialog Ok", "online on", "tap LockMyAnswerSeek");
+                Assert.Empty(server.Game.Answers);
+                Assert.Equal(new[] { "00:30:00" }, Db.Rows(phone.Sdcard, "SELECT Timer FROM QuestionForMe WHERE QuestionID = 2"));
 
+                server.Game.Users["1001"] = user;
+                phone.Do("tab 3", "tab 1", "page QuestionsViewPager 1", "seek SeekBar 20", "tap LockMyAnswerSeek");
                 var answer = server.Game.Answers.Single();
                 Assert.Equal("2|5|186837|1|80", string.Join("|", answer["QuestionID"], answer["Response"], answer["MatchID"], answer["Epoch"], answer["Chances"]));
                 Assert.Equal(new[] { "5|186837|1|80" }, Db.Rows(phone.Sdcard, "SELECT TeamID, MatchID, Epoch, Chances FROM LastResponse WHERE QuestionID = 2"));

@@ -38,6 +38,13 @@ namespace Play4TheGAME.Tests
                 Assert.Equal(new[] { "5" }, Db.Rows(phone.Sdcard, "SELECT WinningTeam FROM Match WHERE MatchID = 186837"));
                 Assert.Equal(new[] { "300|2" }, Db.Rows(phone.Sdcard, "SELECT Score, Rank FROM User"));
                 Assert.Contains("notification 1000 \"Play4TheGAME\" \"NZ won: see your score\"", phone.Screen);
+
+                var over = new { QuestionID = 2, MatchID = 186838, Epoch = 7, Timer = "00:00:00", QuestionText = "", NotificationText = "AUS v ENG is over" };
+                server.Write(new { Questions = new[] { Q1, Q2Over, over }, MatchResults = new[] { new { MatchID = 186838 } } });
+                phone.Do("alarms");
+                Assert.Equal(new[] { "186838|" }, Db.Rows(phone.Sdcard, "SELECT MatchID, WinningTeam FROM Match WHERE MatchID = 186838"));
+                Assert.Contains("notification 1000 \"Play4TheGAME\" \"AUS v ENG is over\"", phone.Screen);
+                Assert.DoesNotContain("crash", phone.Screen);
             }
         }
 
@@ -75,7 +82,9 @@ namespace Play4TheGAME.Tests
                 Assert.Null(phone.View("ScoreCardLayout"));
 
                 server.Write(new { Questions = new object[0] });
-                phone.Do("alarms", "tab 3", "tab 1", "page QuestionsViewPager 1");
+                phone.Do("alarms", "wait 16");
+                Assert.Equal("Team1Runs TextView \"331\"", phone.View("Team1Runs"));
+                phone.Do("tab 3", "tab 1", "page QuestionsViewPager 1");
                 Assert.Equal("Team1Runs TextView \"331\"", phone.View("Team1Runs"));
 
                 server.Write(new { Questions = new object[0], LiveScoreCards = new[] { new { MatchID = 186837, TeamID = 5, Innings = "1", Runs = 345, Overs = 50.0, Out = 7, RR = 6.9, TossWinningTeam = 7, DecidedToBat = false } } });
@@ -136,6 +145,12 @@ namespace Play4TheGAME.Tests
             using (var server = new Server(new { Questions = new object[0], Matches = new object[0] }))
             using (var phone = SignedIn(server, sd => Db.Exec(sd, "UPDATE Match SET WinningTeam = 10 WHERE MatchID = 186878")))
             {
+                server.Write(new { Questions = new object[0], Matches = JArray.Parse("[{ MatchID: 186879, Team1: 11, Team2: null }, { MatchID: 186880, Team1: null, Team2: null }]") });
+                phone.Do("alarms");
+                Assert.Equal(new[] { "186879||", "186880||" }, Db.Rows(phone.Sdcard, "SELECT MatchID, Team1, Team2 FROM Match WHERE MatchID IN (186879, 186880)"));
+                Assert.Equal(new[] { "14" }, Db.Rows(phone.Sdcard, "SELECT COUNT(*) FROM Team WHERE GoneToNextRound = 1"));
+                Assert.DoesNotContain("crash", phone.Screen);
+
                 server.Write(new { Questions = new object[0], Matches = pairings });
                 phone.Do("alarms");
                 Assert.Equal(new[] { "186879|11|7", "186880|8|3", "186881||" }, Db.Rows(phone.Sdcard, "SELECT MatchID, Team1, Team2 FROM Match WHERE MatchID IN (186879, 186880, 186881)"));

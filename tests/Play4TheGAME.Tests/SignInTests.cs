@@ -40,6 +40,20 @@ namespace Play4TheGAME.Tests
         }
 
         [Fact]
+        public void ACancelledSignInShowsTheButtonAgainForAnotherTry()
+        {
+            using (var server = new Server())
+            using (var phone = new Mobile(server))
+            {
+                phone.Do("location 1 1", "start", "tap btnFacebookLogin");
+                Assert.NotNull(phone.View("btnFacebookLogin"));
+                Assert.Null(phone.View("facebook_error_message"));
+                phone.Do("account 1001 Asha", "tap btnFacebookLogin");
+                Assert.StartsWith("activity TutorialActivity", phone.Screen);
+            }
+        }
+
+        [Fact]
         public void OfflineShowsNoInternet()
         {
             using (var server = new Server())

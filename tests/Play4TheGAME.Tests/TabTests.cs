@@ -82,6 +82,15 @@ namespace Play4TheGAME.Tests
                     phone.Do("start");
                     Assert.Equal("NextMatchBetween TextView \"TBD V TBD\"", phone.View("NextMatchBetween"));
                 }
+                // A knock-out match with one team known, as the favourite team's match and as the next match.
+                foreach (var favourite in new[] { 5, 6 })
+                    using (var phone = Mobile.StoredUser(server, favourite))
+                    {
+                        Db.Schedule(phone.Sdcard, 186879, DateTime.UtcNow.AddDays(1));
+                        Db.Exec(phone.Sdcard, "UPDATE Match SET Team1 = 5 WHERE MatchID = 186879");
+                        phone.Do("start");
+                        Assert.Equal("NextMatchBetween TextView \"NZ V TBD\"", phone.View("NextMatchBetween"));
+                    }
             }
         }
 
