@@ -1,5 +1,5 @@
 // Stand-in for the Play4TheGAME game server, and for the geocoder the app asks for a place's coordinates:
-// plain HTTP on 127.0.0.1, under the paths the clients in 003_WebServicesPlay4TheGAME call. Registrations
+// plain HTTP on 127.0.0.1, under the paths the clients in WebServices_Play4TheGAME call. Registrations
 // and answers are kept in memory; questions, scorecards, results, knock-out pairings, scores and places
 // come from a JSON data file that is read again on each request, so an operator can edit it while it runs.
 // It listens with a TcpListener rather than HttpListener, whose host check refuses the geocoder requests
