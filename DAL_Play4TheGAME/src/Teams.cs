@@ -111,7 +111,7 @@ namespace DAL_Play4TheGAME
 
                 if (dbConnection._Connection.State == System.Data.ConnectionState.Open)
                 {
-                    Mono.Data.Sqlite.SqliteCommand command = (Mono.Data.Sqlite.SqliteCommand)dbConnection._Connection.CreateCommand();
+                    Mono.Data.Sqlite.SqliteCommand command = dbConnection._Connection.CreateCommand();
                     command.CommandText = "SELECT * FROM Team;";
                     Mono.Data.Sqlite.SqliteDataReader reader = command.ExecuteReader();
                     while (reader.Read())

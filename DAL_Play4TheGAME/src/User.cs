@@ -59,7 +59,7 @@ namespace DAL_Play4TheGAME
 
                 if (dbConnection._Connection.State == System.Data.ConnectionState.Open)
                 {
-                    Mono.Data.Sqlite.SqliteCommand command = (Mono.Data.Sqlite.SqliteCommand)dbConnection._Connection.CreateCommand();
+                    Mono.Data.Sqlite.SqliteCommand command = dbConnection._Connection.CreateCommand();
                     command.CommandText = "INSERT INTO User([UserID], [Name]) VALUES($UserID, $Name);";
                     command.Parameters.AddWithValue("$UserID", iD);
                     command.Parameters.AddWithValue("$Name", name);
@@ -97,7 +97,7 @@ namespace DAL_Play4TheGAME
 
                 if (dbConnection._Connection.State == System.Data.ConnectionState.Open)
                 {
-                    Mono.Data.Sqlite.SqliteCommand command = (Mono.Data.Sqlite.SqliteCommand)dbConnection._Connection.CreateCommand();
+                    Mono.Data.Sqlite.SqliteCommand command = dbConnection._Connection.CreateCommand();
                     command.CommandText = "UPDATE [User] SET [Score]= $Score , [Rank]=$Rank Where [UserID]=$UserID";
                     command.Parameters.AddWithValue("$Score", score);
                     command.Parameters.AddWithValue("$Rank", rank);
@@ -135,7 +135,7 @@ namespace DAL_Play4TheGAME
 
                 if (dbConnection._Connection.State == System.Data.ConnectionState.Open)
                 {
-                    Mono.Data.Sqlite.SqliteCommand command = (Mono.Data.Sqlite.SqliteCommand)dbConnection._Connection.CreateCommand();
+                    Mono.Data.Sqlite.SqliteCommand command = dbConnection._Connection.CreateCommand();
                     command.CommandText = "UPDATE [User] SET [FavouriteTeam]= $FavouriteTeam Where [UserID]=$UserID";
                     command.Parameters.AddWithValue("$FavouriteTeam", teamId);
                     command.Parameters.AddWithValue("$UserID", iD);
@@ -171,7 +171,7 @@ namespace DAL_Play4TheGAME
 
                 if (dbConnection._Connection.State == System.Data.ConnectionState.Open)
                 {
-                    Mono.Data.Sqlite.SqliteCommand command = (Mono.Data.Sqlite.SqliteCommand)dbConnection._Connection.CreateCommand();
+                    Mono.Data.Sqlite.SqliteCommand command = dbConnection._Connection.CreateCommand();
                     command.CommandText = "SELECT * FROM User;";
                     Mono.Data.Sqlite.SqliteDataReader reader = command.ExecuteReader();
                     if (reader.HasRows)

@@ -99,9 +99,7 @@ namespace Play4TheGAME
             _UserObj = User.GetMyInstance();
             if (_UserObj.ID != null)
             {
-                WebServices_Play4TheGAME.UserScoreDataContract response = new WebServices_Play4TheGAME.UserScoreDataContract();
-
-                response = web.GetUserScore(_UserObj.ID);
+                WebServices_Play4TheGAME.UserScoreDataContract response = web.GetUserScore(_UserObj.ID);
                 // A response without a UserID is treated like no response, and the stored score
                 // stays.
                 if (response != null && response.UserID != null)
@@ -165,8 +163,8 @@ namespace Play4TheGAME
             {
                 // Latitude and longitude are narrowed from double to float, which keeps about 7
                 // significant digits.
-                latitude = (float)System.Convert.ToSingle(location.Latitude);
-                longitude = (float)System.Convert.ToSingle(location.Longitude);
+                latitude = System.Convert.ToSingle(location.Latitude);
+                longitude = System.Convert.ToSingle(location.Longitude);
             }
             else
             { //find location from Time zone
@@ -361,8 +359,8 @@ namespace Play4TheGAME
         /// </summary>
         private void gotoTheTutorial()
         {
-            BLL_Play4TheGAME.Teams _teams = BLL_Play4TheGAME.Teams.GetMyInstance();
-            BLL_Play4TheGAME.Matches _matches = BLL_Play4TheGAME.Matches.GetMyInstance();
+            BLL_Play4TheGAME.Teams.GetMyInstance();
+            BLL_Play4TheGAME.Matches.GetMyInstance();
             var intent = new Intent(this, typeof(TutorialActivity));
             StartActivity(intent);
             Finish();
@@ -373,8 +371,8 @@ namespace Play4TheGAME
         /// </summary>
         private void gotoTheApp()
         {
-            BLL_Play4TheGAME.Teams _teams = BLL_Play4TheGAME.Teams.GetMyInstance();
-            BLL_Play4TheGAME.Matches _matches = BLL_Play4TheGAME.Matches.GetMyInstance();
+            BLL_Play4TheGAME.Teams.GetMyInstance();
+            BLL_Play4TheGAME.Matches.GetMyInstance();
             var intent = new Intent(this, typeof(TabActivity));
             StartActivity(intent);
             Finish();
@@ -389,12 +387,8 @@ namespace Play4TheGAME
             _UserObj = User.GetMyInstance();
             if (_UserObj.ID != null)
             {
-                WebServices_Play4TheGAME.TeamsPercentageWebService web;
-
-                List<WebServices_Play4TheGAME.TeamsPercentageDataContract> response = new List<WebServices_Play4TheGAME.TeamsPercentageDataContract>();
-
-                web = new WebServices_Play4TheGAME.TeamsPercentageWebService(this);
-                response = web.GetTeamPercentage();
+                WebServices_Play4TheGAME.TeamsPercentageWebService web = new WebServices_Play4TheGAME.TeamsPercentageWebService(this);
+                List<WebServices_Play4TheGAME.TeamsPercentageDataContract> response = web.GetTeamPercentage();
 
                 // A null or empty response keeps the stored percentages.
                 if (response != null && response.Count > 0)
@@ -473,7 +467,7 @@ namespace Play4TheGAME
                                     // again, so isInserted stays false and no second notification
                                     // is shown. Every other epoch always overwrites the stored
                                     // question and notifies.
-                                    if (((int)Question2.GetMyInstance().Epoch) == response.Epoch && Question2.GetMyInstance().MatchID == response.MatchID)
+                                    if (Question2.GetMyInstance().Epoch == response.Epoch && Question2.GetMyInstance().MatchID == response.MatchID)
                                     {
                                         isInserted = false;
                                     }

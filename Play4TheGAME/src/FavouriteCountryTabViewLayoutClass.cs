@@ -154,11 +154,9 @@ namespace Play4TheGAME
             // Deadline = timestamp + remaining duration, e.g. a timestamp of 10:00 with "02:30:00"
             // gives 12:30, and at 11:00 now the result is 01:30:00. Throws if timeStamp has no
             // value.
-            DateTime? _d = timeStamp.Value + time;
             // Measured against local time, so Timestamp is assumed to be local as well. The result
             // is negative once the deadline has passed.
-            TimeSpan? _p = _d - DateTime.Now;
-            return _p.Value;
+            return timeStamp.Value + time - DateTime.Now;
         }
 
         /// <summary>

@@ -104,8 +104,7 @@ namespace Play4TheGAME
                 }
 
 
-                List<int> matchIds = new List<int> ();
-                matchIds= Matches.GetMyInstance ().LiveMatch ();
+                List<int> matchIds = Matches.GetMyInstance ().LiveMatch ();
                 // The live marker is reset before the loop, so a recycled row does not stay marked
                 // live.
                 imgLive.Visibility = ViewStates.Gone;

@@ -62,8 +62,7 @@ namespace Play4TheGAME
                 // list and live state.
                 _ListView.Adapter = new FixtureListAdapter(_Context);
                 //Scroll the list view to Live Match
-                List<int> matchIds = new List<int> ();
-                matchIds =Matches.GetMyInstance().LiveMatch();
+                List<int> matchIds = Matches.GetMyInstance().LiveMatch();
                 if (matchIds.Count > 0) 
                 {
                     // Only the first live match is scrolled to, using its index in All, which

@@ -52,10 +52,9 @@ namespace Play4TheGAME
 			{
 				_KnockOutMatchWebServiceHelper = new KnockOutMatchesWebService(this);
 				
-			 	Match match = null;
 				// A match counts as finished once its status is anything but -1; these fixed IDs
 				// mark the last match of each earlier round.
-				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186878).FirstOrDefault(); 
+				Match match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186878).FirstOrDefault(); 
 				
 				bool isLs16Finished = false;
 				if(match != null)
@@ -63,7 +62,6 @@ namespace Play4TheGAME
 					isLs16Finished = true;	
 				}
 				
-				match = null;
 				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186882).FirstOrDefault(); 
 				
 				bool isQsFinished = false;
@@ -72,7 +70,6 @@ namespace Play4TheGAME
 					isQsFinished = true;	
 				}
 				
-				match = null;
 				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186884).FirstOrDefault(); 
 				
 				bool isSsFinished = false;

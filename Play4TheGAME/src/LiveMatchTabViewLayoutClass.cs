@@ -525,7 +525,7 @@ namespace Play4TheGAME
             }
             else
             {
-                _BatFirst = Teams.GetMyInstance().All.Where(b => b.ID == Matches.GetMyInstance().All.Where(a => a.ID == matchId).First().TeamID1).First(); ;
+                _BatFirst = Teams.GetMyInstance().All.Where(b => b.ID == Matches.GetMyInstance().All.Where(a => a.ID == matchId).First().TeamID1).First();
                 _BatSecond = Teams.GetMyInstance().All.Where(b => b.ID == listScoreCard[0].TossWinningTeam).First();
                 _Context.RunOnUiThread(() => { _Toss.Text = _BatSecond.ShortName + " has won the toss and decided to bowl first."; });
             }
@@ -671,7 +671,7 @@ namespace Play4TheGAME
                    // refresh offers it again.
                    if (ws.TakemyAnswer(requestBody) == true)
                    {
-                            ((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).Timer = "00:00:00";
+                            Question2.GetMyInstance().Timer = "00:00:00";
                             Question2.GetMyInstance().UpdateQuestion2InDB();
                             if (answer2.UpdateAnswer2InDB() == true)
                             {
@@ -684,7 +684,7 @@ namespace Play4TheGAME
                  }
                  else
                  {
-                     ((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).Timer = "00:00:00";
+                     Question2.GetMyInstance().Timer = "00:00:00";
 
                      Question2.GetMyInstance().UpdateQuestion2InDB();
                      _Difference = TimeSpan.Zero;
@@ -836,13 +836,13 @@ namespace Play4TheGAME
 
             // A question is open when it is for this match and its saved Timer is not "00:00:00".
             // The code sets Timer to that value once the answer is locked or expired.
-            if (((((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).MatchID == matchId) && (((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).Timer != "00:00:00")))
+            if (Question2.GetMyInstance().MatchID == matchId && Question2.GetMyInstance().Timer != "00:00:00")
             {
 
 
                 // The remaining time is worked out again on each refresh from the question's
                 // timestamp, so it does not drift from the one-second ticks.
-                _Difference = TimerCalculation(((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).Timer, ((BLL_Play4TheGAME.Question)Question2.GetMyInstance()).Timestamp).Value;
+                _Difference = TimerCalculation(Question2.GetMyInstance().Timer, Question2.GetMyInstance().Timestamp).Value;
                 
                 _QuestionTwoTimer.Start();
 
@@ -949,10 +949,7 @@ namespace Play4TheGAME
             // throws.
             TimeSpan questionTimerValue = new TimeSpan(Convert.ToInt32(timings[0]), Convert.ToInt32(timings[1]), Convert.ToInt32(timings[2]));
 
-            // Set time
-            TimeSpan? _Difference = (timeStamp.Value.Add(questionTimerValue)) - DateTime.Now;
-
-            return _Difference;
+            return timeStamp.Value.Add(questionTimerValue) - DateTime.Now;
         }
 
         // SeekBar Listener
@@ -997,11 +994,9 @@ namespace Play4TheGAME
         {
             var ws = new KnockOutMatchesWebService(_Context);
 
-            Match knockOutMatch = null;
-            
             // The service is only called if at least one of these three fixed match ids is still
             // listed without a MatchStatus of -1.
-            knockOutMatch = Matches.GetMyInstance().All.Where(a => (a.MatchStatus !=-1 || a.MatchStatus == null) && a.ID == 186878).FirstOrDefault();
+            Match knockOutMatch = Matches.GetMyInstance().All.Where(a => (a.MatchStatus !=-1 || a.MatchStatus == null) && a.ID == 186878).FirstOrDefault();
 
             bool first = false;
 

@@ -25,7 +25,7 @@ namespace Play4TheGAME
 		public NotificationGenerator(Context context)
 		{
 			_Context = context;
-			_NotificationManager = (NotificationManager)_Context.GetSystemService("notification");
+			_NotificationManager = (NotificationManager)_Context.GetSystemService(Context.NotificationService);
 			_NotificationId = 999;
 		}
 		

@@ -186,7 +186,7 @@ namespace Play4TheGAME
 			
 			public override int Count 
 			{
-      			get { return QUESTION_TABS;; }
+      			get { return QUESTION_TABS; }
     		} 
 			
 			public override Java.Lang.Object InstantiateItem(ViewGroup container, int position) 

@@ -282,7 +282,7 @@ namespace Play4TheGAME
 
             ~MainAdapter()
             {
-                _Context = null; ;
+                _Context = null;
             }
 
             #endregion

@@ -40,8 +40,6 @@ namespace Play4TheGAME
             if (_User.ID != null)
             {
                 //Hit the web service to fetch the percentages and update the teams
-                _ListOfPercentagePerTeam = new List<TeamsPercentageDataContract>();
-
                 _TeamsPercentageWebServiceHelper = new TeamsPercentageWebService(this);
 
                 _ListOfPercentagePerTeam = _TeamsPercentageWebServiceHelper.GetTeamPercentage();

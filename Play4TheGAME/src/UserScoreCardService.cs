@@ -53,8 +53,7 @@ namespace Play4TheGAME
 			// No user ID means no one is signed in yet, so there is nothing to fetch.
 			if(_User.ID != null)
 			{
-				UserScoreDataContract userScoreObj = new UserScoreDataContract();
-				userScoreObj = _UserScoreCardWebServiceHelper.GetUserScore(_User.ID);
+				UserScoreDataContract userScoreObj = _UserScoreCardWebServiceHelper.GetUserScore(_User.ID);
 				if(userScoreObj != null)
 				{
 					// A response with a null UserID is treated as empty and leaves local score,
