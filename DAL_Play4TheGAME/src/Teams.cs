@@ -11,7 +11,7 @@ namespace DAL_Play4TheGAME
     /// </summary>
     public class Teams
     {
-        #region Singelton
+        #region Singleton
 
         private static object syncLock = new object();
         private static Teams _teams;

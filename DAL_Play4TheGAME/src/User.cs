@@ -10,7 +10,7 @@ namespace DAL_Play4TheGAME
     /// </summary>
     public class User
     {
-        #region Singelton
+        #region Singleton
 
         private static object syncLock = new object();
         private static User _User;

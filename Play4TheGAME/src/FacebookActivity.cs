@@ -409,7 +409,7 @@ namespace Play4TheGAME
             _UserObj = User.GetMyInstance();
             if (_UserObj.ID != null)
             {
-                DateTime currenTime = DateTime.UtcNow;
+                DateTime currentTime = DateTime.UtcNow;
 
                 // Takes the highest ID among matches whose MatchStatus is not -1 (a null status
                 // counts too), then asks for results only for later IDs that have already started
@@ -419,7 +419,7 @@ namespace Play4TheGAME
                 if (lastMatchResultId != null)
                 {
                     List<int> _MatchIDs = Matches.GetMyInstance().All.Where(
-                        a => a.ID > lastMatchResultId && lastMatchResultId != null && a.Start < currenTime).Select(b => b.ID).ToList();
+                        a => a.ID > lastMatchResultId && lastMatchResultId != null && a.Start < currentTime).Select(b => b.ID).ToList();
 
                     if (_MatchIDs.Count > 0 && _MatchIDs != null)
                     {
@@ -515,20 +515,20 @@ namespace Play4TheGAME
                                 }
                                 else if (response.QuestionID == 2 && response.Epoch != -1 && response.Epoch == 7)
                                 {
-                                    WebServices_Play4TheGAME.MatchResultsWebService web1 = new WebServices_Play4TheGAME.MatchResultsWebService(this);
-                                    WebServices_Play4TheGAME.MatchResultDataContract responsematchresult = web1.GetMatchResult(response.MatchID);
-                                    if (responsematchresult != null)
+                                    WebServices_Play4TheGAME.MatchResultsWebService matchResultWeb = new WebServices_Play4TheGAME.MatchResultsWebService(this);
+                                    WebServices_Play4TheGAME.MatchResultDataContract matchResultResponse = matchResultWeb.GetMatchResult(response.MatchID);
+                                    if (matchResultResponse != null)
                                     {
-                                        Matches.GetMyInstance().UpdateMatchStatus(response.MatchID, responsematchresult.WinningTeam);
+                                        Matches.GetMyInstance().UpdateMatchStatus(response.MatchID, matchResultResponse.WinningTeam);
 
                                         //Get User Score and Update User
-                                        WebServices_Play4TheGAME.UserScoreCardWebService web2 = new WebServices_Play4TheGAME.UserScoreCardWebService(this);
+                                        WebServices_Play4TheGAME.UserScoreCardWebService userScoreWeb = new WebServices_Play4TheGAME.UserScoreCardWebService(this);
 
-                                        WebServices_Play4TheGAME.UserScoreDataContract response1 = web2.GetUserScore(User.GetMyInstance().ID);
+                                        WebServices_Play4TheGAME.UserScoreDataContract userScoreResponse = userScoreWeb.GetUserScore(User.GetMyInstance().ID);
 
-                                        if (response1 != null && response1.UserID != null)
+                                        if (userScoreResponse != null && userScoreResponse.UserID != null)
                                         {
-                                            _UserObj.UpdateScore(response1.UserID, response1.Score, response1.Rank);
+                                            _UserObj.UpdateScore(userScoreResponse.UserID, userScoreResponse.Score, userScoreResponse.Rank);
                                         }
 
                                     }

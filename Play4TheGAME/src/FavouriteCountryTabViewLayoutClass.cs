@@ -210,12 +210,12 @@ namespace Play4TheGAME
             _CountryList.Adapter = new FavouriteCountryListAdapter(_Context);
             if (Teams.GetMyInstance() != null && User.GetMyInstance() != null && User.GetMyInstance().FavTeam != null && User.GetMyInstance().FavTeam.ID != 0)
             {
-                foreach (Team rd in Teams.GetMyInstance().All)
+                foreach (Team team in Teams.GetMyInstance().All)
                 {
-                    if (rd.ID == User.GetMyInstance().FavTeam.ID)
+                    if (team.ID == User.GetMyInstance().FavTeam.ID)
                     {
                         // SetSelection scrolls to the row; it does not highlight it.
-                        _CountryList.SetSelection(Teams.GetMyInstance().All.IndexOf(rd));
+                        _CountryList.SetSelection(Teams.GetMyInstance().All.IndexOf(team));
                     }
                 }
             }

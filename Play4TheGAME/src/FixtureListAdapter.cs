@@ -72,33 +72,33 @@ namespace Play4TheGAME
                 var teamVs = convertView.FindViewById<TextView>(Resource.Id.TeamVS);
                 var matchNo = convertView.FindViewById<TextView>(Resource.Id.NoText);
                 var img2 = convertView.FindViewById<ImageView>(Resource.Id.image2);
-                var imgAway = convertView.FindViewById<ImageView>(Resource.Id.imageTeam1Status);
-                var imgHome = convertView.FindViewById<ImageView>(Resource.Id.imageTeam2Status);
+                var imgTeam1Status = convertView.FindViewById<ImageView>(Resource.Id.imageTeam1Status);
+                var imgTeam2Status = convertView.FindViewById<ImageView>(Resource.Id.imageTeam2Status);
                 var imgLive = convertView.FindViewById<ImageView>(Resource.Id.imageLive);
 
                 // A MatchStatus of -1 hides both markers, and 0 shows both. Any other value is
-                // taken as the ID of the team to mark, TeamID1 on the away marker and TeamID2 on
-                // the home marker.
+                // taken as the ID of the team to mark, TeamID1 on the team 1 marker and TeamID2 on
+                // the team 2 marker.
                 switch (Matches.GetMyInstance().All[position].MatchStatus)
                 {
                     case -1:
-                        imgAway.Visibility = ViewStates.Gone;
-                        imgHome.Visibility = ViewStates.Gone;
+                        imgTeam1Status.Visibility = ViewStates.Gone;
+                        imgTeam2Status.Visibility = ViewStates.Gone;
                         break;
                     case 0:
-                        imgAway.Visibility = ViewStates.Visible;
-                        imgHome.Visibility = ViewStates.Visible;
+                        imgTeam1Status.Visibility = ViewStates.Visible;
+                        imgTeam2Status.Visibility = ViewStates.Visible;
                         break;
                     default:
                         if (Matches.GetMyInstance().All[position].MatchStatus == Matches.GetMyInstance().All[position].TeamID1 && Matches.GetMyInstance().All[position].TeamID1 != 0)
                         {
-                            imgAway.Visibility = ViewStates.Visible;
-                            imgHome.Visibility = ViewStates.Gone;
+                            imgTeam1Status.Visibility = ViewStates.Visible;
+                            imgTeam2Status.Visibility = ViewStates.Gone;
                         }
                         else  if (Matches.GetMyInstance().All[position].MatchStatus == Matches.GetMyInstance().All[position].TeamID2 && Matches.GetMyInstance().All[position].TeamID2 != 0)
                         {
-                            imgAway.Visibility = ViewStates.Gone;
-                            imgHome.Visibility = ViewStates.Visible;
+                            imgTeam1Status.Visibility = ViewStates.Gone;
+                            imgTeam2Status.Visibility = ViewStates.Visible;
                         }
                         break;
                 }
@@ -124,8 +124,8 @@ namespace Play4TheGAME
                     venue.SetTextColor(Color.Black);
                     teamVs.SetTextColor(Color.Black);
                     matchNo.SetTextColor(Color.Black);
-                    imgAway.SetImageResource(Resource.Drawable.whiterightTriangle);
-                    imgHome.SetImageResource(Resource.Drawable.whiterightTriangle);
+                    imgTeam1Status.SetImageResource(Resource.Drawable.whiterightTriangle);
+                    imgTeam2Status.SetImageResource(Resource.Drawable.whiterightTriangle);
                     imgLive.SetImageResource(Resource.Drawable.live);
                 }
                 else//Even - dark
@@ -136,8 +136,8 @@ namespace Play4TheGAME
                     venue.SetTextColor(Color.White);
                     teamVs.SetTextColor(Color.White);
                     matchNo.SetTextColor(Color.White);
-                    imgAway.SetImageResource(Resource.Drawable.blackrightTriangle);
-                    imgHome.SetImageResource(Resource.Drawable.blackrightTriangle);
+                    imgTeam1Status.SetImageResource(Resource.Drawable.blackrightTriangle);
+                    imgTeam2Status.SetImageResource(Resource.Drawable.blackrightTriangle);
                     imgLive.SetImageResource(Resource.Drawable.Live1);
                 }
 

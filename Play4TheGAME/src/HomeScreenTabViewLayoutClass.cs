@@ -187,8 +187,8 @@ namespace Play4TheGAME
 
             padding2.Click += (sender, e) =>
             {
-                var facebookPage = Android.Net.Uri.Parse(_Context.Resources.GetString(Resource.String.appfqdn));
-                var intent = new Intent(Intent.ActionView, facebookPage);
+                var appPage = Android.Net.Uri.Parse(_Context.Resources.GetString(Resource.String.appfqdn));
+                var intent = new Intent(Intent.ActionView, appPage);
                 _Context.StartActivity(intent);
             };
            

@@ -56,32 +56,32 @@ namespace Play4TheGAME
 				// mark the last match of each earlier round.
 				Match match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186878).FirstOrDefault(); 
 				
-				bool isLs16Finished = false;
+				bool isLeagueStageFinished = false;
 				if(match != null)
 				{
-					isLs16Finished = true;	
+					isLeagueStageFinished = true;	
 				}
 				
 				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186882).FirstOrDefault(); 
 				
-				bool isQsFinished = false;
+				bool isQuarterFinalsFinished = false;
 				if(match != null)
 				{
-					isQsFinished = true;	
+					isQuarterFinalsFinished = true;	
 				}
 				
 				match = Matches.GetMyInstance().All.Where(a => a.MatchStatus != -1 && a.ID == 186884).FirstOrDefault(); 
 				
-				bool isSsFinished = false;
+				bool isSemiFinalsFinished = false;
 				if(match != null)
 				{
-					isSsFinished = true;	
+					isSemiFinalsFinished = true;	
 				}
 				
 				var matchesList = new List<MatchDataContract>();
 				
 				// Pairings are only requested once at least one of those rounds has ended.
-				if(isSsFinished || isQsFinished || isLs16Finished)
+				if(isSemiFinalsFinished || isQuarterFinalsFinished || isLeagueStageFinished)
 				{
 					// Matches with TeamID1 of 0 have no teams assigned yet; their IDs go to the
 					// server as one comma-separated list, e.g. "186885,186886".
@@ -92,28 +92,28 @@ namespace Play4TheGAME
 					}
 				}
 				
-				var lstMatchFinalIds = new List<int>();
-				List<int> lstMatchNFIds = new List<int>();
+				var teamWon = new List<int>();
+				List<int> teamLoss = new List<int>();
 				
 				// A null or empty result leaves every team's round status untouched.
 				if(matchesList != null && matchesList.Count > 0)
 				{
 					foreach(Match matchObj in Matches.GetMyInstance().All)
 					{
-						MatchDataContract mdc = matchesList.Where(a => a.MatchID == matchObj.ID).FirstOrDefault();
-						if(mdc != null)
+						MatchDataContract matchContract = matchesList.Where(a => a.MatchID == matchObj.ID).FirstOrDefault();
+						if(matchContract != null)
 						{
 							// The server may return a match whose teams, or one of them, are still
 							// undecided; those are skipped and stay at 0, to be asked for again.
-							if(mdc.Team1 != null && mdc.Team2 != null)
+							if(matchContract.Team1 != null && matchContract.Team2 != null)
 							{
-								matchObj.TeamID1 = (int)mdc.Team1;
-								matchObj.TeamID2 = (int)mdc.Team2;
+								matchObj.TeamID1 = (int)matchContract.Team1;
+								matchObj.TeamID2 = (int)matchContract.Team2;
 								
 								Matches.GetMyInstance().UpdateMatchTeams(matchObj.ID,matchObj.TeamID1,matchObj.TeamID2);
 								
-								lstMatchFinalIds.Add(matchObj.TeamID1);
-								lstMatchFinalIds.Add(matchObj.TeamID2);
+								teamWon.Add(matchObj.TeamID1);
+								teamWon.Add(matchObj.TeamID2);
 							}
 							
 						}	
@@ -123,13 +123,13 @@ namespace Play4TheGAME
 					// no match was filled, no team is marked.
 					foreach(Team team in Teams.GetMyInstance().All)
 					{
-						if (lstMatchFinalIds.Count > 0 && !lstMatchFinalIds.Contains(team.ID)) 
+						if (teamWon.Count > 0 && !teamWon.Contains(team.ID)) 
 						{
-								lstMatchNFIds.Add (team.ID);
+								teamLoss.Add (team.ID);
 						}
 					}
-					Teams.GetMyInstance().MovedToNextRound(lstMatchFinalIds);
-					Teams.GetMyInstance().NotMovedToNextRound(lstMatchNFIds);
+					Teams.GetMyInstance().MovedToNextRound(teamWon);
+					Teams.GetMyInstance().NotMovedToNextRound(teamLoss);
 				}
 			}
 		}

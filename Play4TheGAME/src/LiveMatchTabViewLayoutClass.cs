@@ -910,9 +910,9 @@ namespace Play4TheGAME
         public void UpdateQuestionForMatchTimer(object sender, ElapsedEventArgs e)
         {
 
-            TimeSpan appendTime = new TimeSpan(0, 0, 1);
+            TimeSpan oneSecond = new TimeSpan(0, 0, 1);
 
-            _Difference = _Difference.Subtract(appendTime);
+            _Difference = _Difference.Subtract(oneSecond);
 
             // Once _Difference is zero, LockMyAnswerForMatch treats the question as expired.
             if (_Difference <= TimeSpan.Zero)
@@ -998,35 +998,35 @@ namespace Play4TheGAME
             // listed without a MatchStatus of -1.
             Match knockOutMatch = Matches.GetMyInstance().All.Where(a => (a.MatchStatus !=-1 || a.MatchStatus == null) && a.ID == 186878).FirstOrDefault();
 
-            bool first = false;
+            bool isLeagueStageFinished = false;
 
             if(knockOutMatch != null)
             {
-                first = true;
+                isLeagueStageFinished = true;
             }
 
             knockOutMatch = Matches.GetMyInstance().All.Where(a => (a.MatchStatus !=-1 || a.MatchStatus == null) && a.ID == 186882).FirstOrDefault();
 
-            bool second = false;
+            bool isQuarterFinalsFinished = false;
 
             if(knockOutMatch != null)
             {
-                second = true;
+                isQuarterFinalsFinished = true;
             }
 
             knockOutMatch = Matches.GetMyInstance().All.Where(a => (a.MatchStatus !=-1 || a.MatchStatus == null) && a.ID == 186884).FirstOrDefault();
 
-            bool third = false;
+            bool isSemiFinalsFinished = false;
 
             if(knockOutMatch != null)
             {
-                third = true;
+                isSemiFinalsFinished = true;
             }
 
 
 
             List<MatchDataContract> matchContractList = new List<MatchDataContract>();
-            if (first || second || third)
+            if (isLeagueStageFinished || isQuarterFinalsFinished || isSemiFinalsFinished)
             {
                 
                 // The ids of every match still lacking teams are sent together as one
@@ -1046,13 +1046,13 @@ namespace Play4TheGAME
                 // team in Teams is recorded as not going through, once some fixture is filled.
                 foreach (var matchObj in Matches.GetMyInstance().All)
                 {
-                    var matchIdsList = matchContractList.Where(a => a.MatchID == matchObj.ID).FirstOrDefault();
+                    var matchContract = matchContractList.Where(a => a.MatchID == matchObj.ID).FirstOrDefault();
 
                     // A fixture with either team still undecided is skipped, as in KnockOutService.
-                    if(matchIdsList != null && matchIdsList.Team1 != null && matchIdsList.Team2 != null)
+                    if(matchContract != null && matchContract.Team1 != null && matchContract.Team2 != null)
                     {
-                        matchObj.TeamID1 = matchIdsList.Team1.Value;
-                        matchObj.TeamID2 = matchIdsList.Team2.Value;
+                        matchObj.TeamID1 = matchContract.Team1.Value;
+                        matchObj.TeamID2 = matchContract.Team2.Value;
                         teamWon.Add(matchObj.TeamID1);
                         teamWon.Add(matchObj.TeamID2);
                     }

@@ -42,11 +42,11 @@ namespace Play4TheGAME
             // the square and crops any overflow.
             img.LayoutParameters.Width=_DeviceHeight;
             img.LayoutParameters.Height=_DeviceHeight;
-            townCenter.Click += (e, s) =>
+            townCenter.Click += (sender, e) =>
             {
                 // Opens the appfqdn resource string in whatever app handles the view intent.
-                var facebookPage = Android.Net.Uri.Parse(_Context.Resources.GetString(Resource.String.appfqdn));
-                var intent = new Intent(Intent.ActionView, facebookPage);
+                var appPage = Android.Net.Uri.Parse(_Context.Resources.GetString(Resource.String.appfqdn));
+                var intent = new Intent(Intent.ActionView, appPage);
                 _Context.StartActivity(intent);            
             };
         }

@@ -15,7 +15,7 @@ namespace Play4TheGAME
     [Service]
     public class MatchResultService : IntentService
     {
-        private MatchResultsWebService _MatchResultsWebServiceWebServiceHelper;
+        private MatchResultsWebService _MatchResultsWebServiceHelper;
         private User _User;
 
         public MatchResultService() { }
@@ -26,12 +26,12 @@ namespace Play4TheGAME
            {
                return;
            }
-           _MatchResultsWebServiceWebServiceHelper = new MatchResultsWebService(this);
+           _MatchResultsWebServiceHelper = new MatchResultsWebService(this);
 
             _User = User.GetMyInstance();
             if (_User.ID != null)
             {
-                DateTime currenTime = DateTime.UtcNow;
+                DateTime currentTime = DateTime.UtcNow;
                 // Highest match ID whose status is not -1. The null check inside the lambda is
                 // redundant, since null != -1 is already true for a nullable int. The (int?) cast
                 // makes Max return null on an empty list instead of throwing.
@@ -42,17 +42,17 @@ namespace Play4TheGAME
                     // Matches with an ID after the last result that have already started (Start is
                     // compared with UTC now); each one is queried separately.
                     List<int> nextMatchIdsToGetResult = Matches.GetMyInstance().All
-                         .Where(a => a.ID > lastMatchResultId && lastMatchResultId != null && a.Start < currenTime)
+                         .Where(a => a.ID > lastMatchResultId && lastMatchResultId != null && a.Start < currentTime)
                          .Select(b => b.ID).ToList();
 
                     if (nextMatchIdsToGetResult.Count > 0 && nextMatchIdsToGetResult != null)
                     {
-                        foreach (int apiCall in nextMatchIdsToGetResult)
+                        foreach (int matchId in nextMatchIdsToGetResult)
                         {
-                            MatchResultDataContract dataContract = _MatchResultsWebServiceWebServiceHelper.GetMatchResult(apiCall);
+                            MatchResultDataContract dataContract = _MatchResultsWebServiceHelper.GetMatchResult(matchId);
                             if (dataContract != null)
                             {
-                                Matches.GetMyInstance().UpdateMatchStatus(apiCall, dataContract.WinningTeam);
+                                Matches.GetMyInstance().UpdateMatchStatus(matchId, dataContract.WinningTeam);
                             }
                         }
 

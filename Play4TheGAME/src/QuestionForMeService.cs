@@ -102,9 +102,9 @@ namespace Play4TheGAME
                             MatchResultDataContract _MatchResultResponse = _MatchResultWebService.GetMatchResult(_Response.MatchID);
                             if (_MatchResultResponse != null)
                             {
-                                Matches _MatchesSA = Matches.GetMyInstance();
+                                Matches _Matches = Matches.GetMyInstance();
 
-                                _MatchesSA.UpdateMatchStatus(_Response.MatchID, _MatchResultResponse.WinningTeam);
+                                _Matches.UpdateMatchStatus(_Response.MatchID, _MatchResultResponse.WinningTeam);
 
                                 UserScoreCardWebService _UserScoreCardWebService = new UserScoreCardWebService(this);
                                 // The score is fetched only after the match status is updated, and
@@ -131,7 +131,7 @@ namespace Play4TheGAME
 
         void TakeAction(QuestionDataContract response, string gotoTab)
         {
-            string _Tilte = "Play4TheGAME";
+            string _Title = "Play4TheGAME";
             string _Text = response.NotificationText;
 
             Intent _Intent = new Intent(this, typeof(TabActivity));
@@ -142,11 +142,11 @@ namespace Play4TheGAME
 
             if (response.QuestionID == 1)
             {
-                _NotificationGenerator.GenerateNotificationWithBigText(_Tilte, _Text, _PendingIntent, NotificationType.NOTIFICATION_TYPE_1);
+                _NotificationGenerator.GenerateNotificationWithBigText(_Title, _Text, _PendingIntent, NotificationType.NOTIFICATION_TYPE_1);
             }
             else
             {
-                _NotificationGenerator.GenerateNotificationWithBigText(_Tilte, _Text, _PendingIntent, NotificationType.NOTIFICATION_TYPE_2);
+                _NotificationGenerator.GenerateNotificationWithBigText(_Title, _Text, _PendingIntent, NotificationType.NOTIFICATION_TYPE_2);
             }
         }
     }

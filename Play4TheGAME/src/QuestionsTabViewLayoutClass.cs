@@ -123,23 +123,23 @@ namespace Play4TheGAME
 			if(position == 0)
 			{
 				_FavouriteCountryQuestionTab.SetTextColor(Color.White);
-				Drawable imgIconFQW = _Context.Resources.GetDrawable(Resource.Drawable.icn_favteamw);
-				_FavouriteCountryQuestionTab.SetCompoundDrawablesWithIntrinsicBounds (imgIconFQW, null, null, null); 
+				Drawable favouriteTeamWhiteIcon = _Context.Resources.GetDrawable(Resource.Drawable.icn_favteamw);
+				_FavouriteCountryQuestionTab.SetCompoundDrawablesWithIntrinsicBounds (favouriteTeamWhiteIcon, null, null, null); 
 				
 				_LiveScoreCardTab.SetTextColor(Color.DarkGray);
-				Drawable imgIconSTG = _Context.Resources.GetDrawable(Resource.Drawable.icn_livefeedg);
-				_LiveScoreCardTab.SetCompoundDrawablesWithIntrinsicBounds (imgIconSTG, null, null, null); 
+				Drawable liveFeedGreyIcon = _Context.Resources.GetDrawable(Resource.Drawable.icn_livefeedg);
+				_LiveScoreCardTab.SetCompoundDrawablesWithIntrinsicBounds (liveFeedGreyIcon, null, null, null); 
 			}
 			else
 			{
 				_FavouriteCountryQuestionTab.SetTextColor(Color.DarkGray);
-				Drawable imgIcon = _Context.Resources.GetDrawable(Resource.Drawable.icn_favteamg);
-				_FavouriteCountryQuestionTab.SetCompoundDrawablesWithIntrinsicBounds (imgIcon, null, null, null); 
+				Drawable favouriteTeamGreyIcon = _Context.Resources.GetDrawable(Resource.Drawable.icn_favteamg);
+				_FavouriteCountryQuestionTab.SetCompoundDrawablesWithIntrinsicBounds (favouriteTeamGreyIcon, null, null, null); 
 				
 				
-				Drawable imgFTLIcon = _Context.Resources.GetDrawable(Resource.Drawable.icn_livefeedw);
+				Drawable liveFeedWhiteIcon = _Context.Resources.GetDrawable(Resource.Drawable.icn_livefeedw);
 				_LiveScoreCardTab.SetTextColor(Color.White);
-				_LiveScoreCardTab.SetCompoundDrawablesWithIntrinsicBounds (imgFTLIcon, null, null, null); 
+				_LiveScoreCardTab.SetCompoundDrawablesWithIntrinsicBounds (liveFeedWhiteIcon, null, null, null); 
 				
 			}
 		}

@@ -234,14 +234,14 @@ namespace Play4TheGAME
 
         #region Overridden Methods from ICallback
 
-        public void OnComplete(FacebookDialog.PendingCall p0, Bundle p1)
+        public void OnComplete(FacebookDialog.PendingCall pendingCall, Bundle data)
         {
             System.Console.WriteLine("Facebook share success");
         }
 
-        public void OnError(FacebookDialog.PendingCall p0, Java.Lang.Exception p1, Bundle p2)
+        public void OnError(FacebookDialog.PendingCall pendingCall, Java.Lang.Exception error, Bundle data)
         {
-            System.Console.WriteLine("Facebook share failed: " + p1.ToString());
+            System.Console.WriteLine("Facebook share failed: " + error.ToString());
         }
 
         #endregion
