@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Play4TheGAME.Tests
 {
-    /// <summary>The layers under the jobs: storage through BLL and DAL, the game-server clients, the live-match rule.</summary>
+    /// <summary>The layers under the screens: storage through BLL and DAL, the game-server clients, the live-match rule.</summary>
     public class LayerTests
     {
         public static string StoreQuestionsAndAnswer()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Play4TheGAME.Tests
 {
-    /// <summary>Jobs 9 and 10: answering the favourite-team and the live-match questions.</summary>
+    /// <summary>Answering the favourite-team and the live-match questions.</summary>
     public class QuestionTests
     {
         static readonly object NoQuestions = new { Questions = new object[0] };

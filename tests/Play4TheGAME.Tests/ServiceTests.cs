@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Play4TheGAME.Tests
 {
-    /// <summary>Jobs 11 to 16 and the notification redirect of job 5: the background services on their alarms.</summary>
+    /// <summary>The background services on their alarms, and where their notifications lead.</summary>
     public class ServiceTests
     {
         static readonly object Q1 = new { QuestionID = 1, MatchID = 0, Epoch = 1, Timer = "23:00:00", QuestionText = "Who will win the World Cup?", NotificationText = "Pick your team" };

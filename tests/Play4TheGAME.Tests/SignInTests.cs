@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Play4TheGAME.Tests
 {
-    /// <summary>Jobs 2, 3 and 17: sign-in and registration, the returning user, status updates.</summary>
+    /// <summary>Sign-in and registration, the returning user, status updates.</summary>
     public class SignInTests
     {
         static readonly object Question2 = new { QuestionID = 2, MatchID = 186837, Epoch = 1, Timer = "00:30:00", QuestionText = "Who will win this match?", NotificationText = "NZ v SL is live" };

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Play4TheGAME.Tests
 {
-    /// <summary>Jobs 1 and 4: first start and the tutorial.</summary>
+    /// <summary>First start and the tutorial.</summary>
     public class StartTests
     {
         [Fact]

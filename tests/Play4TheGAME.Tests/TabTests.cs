@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Play4TheGAME.Tests
 {
-    /// <summary>Jobs 5 to 8: the tabs, Home, Fixtures and Map, for a stored user.</summary>
+    /// <summary>The tabs, Home, Fixtures and Map, for a stored user.</summary>
     public class TabTests
     {
         [Fact]
